@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+
+namespace Dorlario.Ortho
+{
+    /// <summary>
+    /// Holds four corners keyed by number: 1 is bottom-left, 2 is top-right, 3 is bottom-right and
+    /// 4 is top-left.
+    /// </summary>
+    public class BoundingBox
+    {
+        private Dictionary<int, Point3D> points;
+
+        public double CenterX;
+        public double CenterY;
+        public double CenterZ;
+        public double ColinearXVec;
+        public double ColinearYVec;
+        public double ColinearZVec;
+
+        /// <summary>
+        /// Keeps a reference to the dictionary it is given. It must contain keys 1 to 4, or the
+        /// corner properties will throw.
+        /// </summary>
+        public BoundingBox(Dictionary<int, Point3D> points)
+        {
+            this.points = points;
+        }
+
+        public BoundingBox()
+        {
+            // Every key from 1 to 4 is filled so that the corner getters never throw on a new
+            // instance.
+            points = new Dictionary<int, Point3D>();
+            points[2] = new Point3D();
+            points[4] = new Point3D();
+            points[3] = new Point3D();
+            points[1] = new Point3D();
+        }
+
+        #region Properties
+
+        public Dictionary<int, Point3D> Points
+        {
+            get { return points; }
+            set { points = value; }
+        }
+
+        public Point3D TopRightCorner
+        {
+            get { return points[2]; }
+            set { points[2] = value; }
+        }
+
+        public Point3D TopLeftCorner
+        {
+            get { return points[4]; }
+            set { points[4] = value; }
+        }
+
+        public Point3D BottomRightCorner
+        {
+            get { return points[3]; }
+            set { points[3] = value; }
+        }
+
+        public Point3D BottomLeftCorner
+        {
+            get { return points[1]; }
+            set { points[1] = value; }
+        }
+
+        #endregion Properties
+    }
+}

@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+
+namespace Dorlario.Ortho
+{
+    /// <summary>
+    /// Merges the tile rectangles into one rectangle lying in the plane of a reference tile.
+    /// </summary>
+    public static class DimensionConverter
+    {
+        private const int CORNER_COUNT = 4;
+
+        public struct sBoundingRect
+        {
+            public double minX;
+            public double minY;
+            public double minZ;
+            public double maxX;
+            public double maxY;
+            public double maxZ;
+        };
+
+        /// <summary>
+        /// A tile corner is an outer corner when no corner of any other tile lies within 0.1 on
+        /// every axis. Four tiles in a 2x2 grid give exactly four such corners. The nested loops
+        /// cost O(n² × 16).
+        /// </summary>
+        public static BoundingBox CalculateBoundingValues(List<Tile> tiles)
+        {
+            List<Tile> cornerTiles = new List<Tile>();
+            List<Point3D> cornerPoints = new List<Point3D>();
+            Dictionary<int, bool> isEdge = new Dictionary<int, bool>();
+
+            foreach (Tile tile in tiles)
+            {
+                // The flags are reset for each tile. Keys 1 to 4 must match the keys of
+                // BoundingBox.Points, which is read with edge.Key below.
+                isEdge[4] = false;
+                isEdge[2] = false;
+                isEdge[1] = false;
+                isEdge[3] = false;
+
+                foreach (Tile T in tiles)
+                {
+                    if (T != tile)
+                    {
+                        foreach (var Pt in tile.BoundingBox.Points)
+                        {
+                            foreach (var PtT in T.BoundingBox.Points)
+                            {
+                                double EPSILON = 0.1;
+
+                                // To determine edge corner, we compare coordinates 
+                                // between all corners of all tiles.
+                                // It would be perfect comparing with edge coordinates.
+
+                                double diffX = Math.Abs(PtT.Value.X - Pt.Value.X);
+                                double diffY = Math.Abs(PtT.Value.Y - Pt.Value.Y);
+                                double diffZ = Math.Abs(PtT.Value.Z - Pt.Value.Z);
+
+                                if (diffX < EPSILON && diffY < EPSILON && diffZ < EPSILON)
+                                {
+                                    isEdge[Pt.Key] = true;
+                                }
+                            }
+                        }
+                    }
+                }
+
+                foreach (var edge in isEdge)
+                {
+                    if (edge.Value == false)
+                    {
+                        Point3D globalCorner = tile.BoundingBox.Points[edge.Key];
+                        cornerPoints.Add(globalCorner);
+                        cornerTiles.Add(tile);
+                    }
+                }
+
+            }
+
+            BoundingBox bB = new BoundingBox();
+
+            // With no outer corners found, for instance when the list is empty, the box keeps its
+            // default corners.
+            if (cornerTiles.Count > 0)
+            {
+                                
+                Tile tilePlaneRef = cornerTiles[0];
+                // Both vectors point toward the top-left corner, so the sign is flipped for Y by
+                // making beta negative. uX and uY then become unit axes pointing right and up from
+                // that corner. A tile with zero width or height divides by zero here.
+                Vector3D uVecX = Vector3D.Substract(tilePlaneRef.BoundingBox.TopLeftCorner, tilePlaneRef.BoundingBox.TopRightCorner);
+                Vector3D uVecY = Vector3D.Substract(tilePlaneRef.BoundingBox.TopLeftCorner, tilePlaneRef.BoundingBox.BottomLeftCorner);
+
+                Point3D ptRef = new Point3D(tilePlaneRef.BoundingBox.TopLeftCorner.X,
+                                            tilePlaneRef.BoundingBox.TopLeftCorner.Y,
+                                            tilePlaneRef.BoundingBox.TopLeftCorner.Z);
+
+                double alpha = Point3D.Distance(tilePlaneRef.BoundingBox.TopRightCorner,
+                                                tilePlaneRef.BoundingBox.TopLeftCorner);
+                double beta = -Point3D.Distance(tilePlaneRef.BoundingBox.BottomLeftCorner,
+                                               tilePlaneRef.BoundingBox.TopLeftCorner);
+                
+
+                // Plan unit vectors
+                Vector3D uX = new Vector3D(uVecX.X/alpha,
+                                                     uVecX.Y/alpha,
+                                                     uVecX.Z/alpha);
+
+                Vector3D uY = new Vector3D(uVecY.X/beta,
+                                            uVecY.Y/beta,
+                                            uVecY.Z/beta);
+
+                // Plan coordinates
+                double xMin = 99999.0;
+                double yMin = 99999.0;
+                double xMax = -99999.0;
+                double yMax = -99999.0;
+
+                for (int i = 0; i < cornerPoints.Count; i++)
+                {
+                    Point3D pt = cornerPoints[i];
+                    // This is ptRef minus pt, and it is projected on the same axes, so each local
+                    // coordinate is the negative of the offset from ptRef. Example: a point 10
+                    // units to the right of ptRef gives x = -10.
+                    Vector3D diffVector = Vector3D.Substract(ptRef, pt);
+                    double x = (diffVector.X * uX.X) + (diffVector.Y * uX.Y) + (diffVector.Z * uX.Z);
+                    double y = (diffVector.X * uY.X) + (diffVector.Y * uY.Y) + (diffVector.Z * uY.Z);
+
+                    if (x > xMax)
+                        xMax = x;
+                    if (y > yMax)
+                        yMax = y;
+                    if (x < xMin)
+                        xMin = x;
+                    if (y < yMin)
+                        yMin = y;
+                }
+
+                // Bounding coordinates in plan
+                Point2D topLeft = new Point2D(xMin, yMax);
+                Point2D topRight = new Point2D(xMax, yMax);
+                Point2D bottomLeft = new Point2D(xMin, yMin);
+                Point2D bottomRight = new Point2D(xMax, yMin);
+
+
+                // Rebuilding bounding box
+                bB.TopLeftCorner.X = ptRef.X + topLeft.X * uX.X + topLeft.Y * uY.X;
+                bB.TopLeftCorner.Y = ptRef.Y + topLeft.X * uX.Y + topLeft.Y * uY.Y;
+                bB.TopLeftCorner.Z = ptRef.Z + topLeft.X * uX.Z + topLeft.Y * uY.Z;
+
+                bB.TopRightCorner.X = ptRef.X + topRight.X * uX.X + topRight.Y * uY.X;
+                bB.TopRightCorner.Y = ptRef.Y + topRight.X * uX.Y + topRight.Y * uY.Y;
+                bB.TopRightCorner.Z = ptRef.Z + topRight.X * uX.Z + topRight.Y * uY.Z;
+
+                bB.BottomLeftCorner.X = ptRef.X + bottomLeft.X * uX.X + bottomLeft.Y * uY.X;
+                bB.BottomLeftCorner.Y = ptRef.Y + bottomLeft.X * uX.Y + bottomLeft.Y * uY.Y;
+                bB.BottomLeftCorner.Z = ptRef.Z + bottomLeft.X * uX.Z + bottomLeft.Y * uY.Z;
+
+                bB.BottomRightCorner.X = ptRef.X + bottomRight.X * uX.X + bottomRight.Y * uY.X;
+                bB.BottomRightCorner.Y = ptRef.Y + bottomRight.X * uX.Y + bottomRight.Y * uY.Y;
+                bB.BottomRightCorner.Z = ptRef.Z + bottomRight.X * uX.Z + bottomRight.Y * uY.Z;
+            }
+
+            return bB;
+        }
+
+        // Initialization related to Dimension
+        public static void SetLocalParams(ref BoundingBox bB)
+        {
+            bB.CenterX = (bB.TopLeftCorner.X + bB.BottomRightCorner.X) / 2.0;
+            bB.CenterY = (bB.TopLeftCorner.Y + bB.BottomRightCorner.Y) / 2.0;
+            bB.CenterZ = (bB.TopLeftCorner.Z + bB.BottomRightCorner.Z) / 2.0;
+
+            bB.ColinearXVec = (bB.BottomRightCorner.X - bB.BottomLeftCorner.X);
+            bB.ColinearYVec = (bB.BottomRightCorner.Y - bB.BottomLeftCorner.Y);
+            bB.ColinearZVec = (bB.BottomRightCorner.Z - bB.BottomLeftCorner.Z);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Licensing;
+using ObfuscationSupport;
+
+namespace KeyProtection
+{
+    [Exclusion(Exclude = true, ApplyToMembers = true, StripAfterObfuscation = true)]
+    internal class KeyEncryptor
+    {
+        /// <summary>
+        /// Wraps the store's keyed cipher; a new cipher is built on every call.
+        /// </summary>
+        public static byte[] EncryptWithKey(string key, byte[] data)
+        {
+            return new LicenseStateStore.KeyedCipher(key).Encrypt(data);
+        }
+    }
+}
