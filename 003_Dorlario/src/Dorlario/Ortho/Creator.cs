@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 using Dorlario.UI;
-using Dorlario.UI.Common;
 
 using Ixvovia;
 

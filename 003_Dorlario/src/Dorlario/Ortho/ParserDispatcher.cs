@@ -1,4 +1,4 @@
-using Ixvovia.Control.FileDialog;
+using static Ixvovia.Control.FileDialog;
 using SolidWorks.Interop.sldworks;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Windows.Forms;
 
 using Ixvovia.Control;
-using Ixvovia.Control.FileDialog;
+using static Ixvovia.Control.FileDialog;
 
 using SolidWorks.Interop.swconst;
 

@@ -4,7 +4,7 @@ using Ixvovia.PropertyPage;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 using Ixvovia.Control;
-using Ixvovia.Language.Globalize;
+using static Ixvovia.Language.Globalize;
 using Licensing;
 using System.ComponentModel;
 

@@ -3,7 +3,6 @@ using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
 using Ixvovia.PropertyPage;
 using Ixvovia.Control;
-using Ixvovia.Logger;
 using Ixvovia.Language;
 using System.Media;
 using System.IO;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixvovia.PropertyPage;
 using SolidWorks.Interop.swconst;
-using Ixvovia.Language.Globalize;
+using static Ixvovia.Language.Globalize;
 using Ixvovia.Control;
 using SolidWorks.Interop.sldworks;
 using Licensing;

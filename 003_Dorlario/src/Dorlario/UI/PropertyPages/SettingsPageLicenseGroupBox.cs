@@ -3,7 +3,7 @@ using System.Text;
 using Ixvovia.PropertyPage;
 using SolidWorks.Interop.sldworks;
 using SolidWorks.Interop.swconst;
-using Ixvovia.Language.Globalize;
+using static Ixvovia.Language.Globalize;
 using Ixvovia.Control;
 using System.Windows.Forms;
 using SolidWorks.Interop.swcommands;

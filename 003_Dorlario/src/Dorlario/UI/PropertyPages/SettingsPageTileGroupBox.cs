@@ -2,7 +2,7 @@ using Ixvovia.PropertyPage;
 using SolidWorks.Interop.swconst;
 using Ixvovia.Control;
 using SolidWorks.Interop.sldworks;
-using Ixvovia.Language.Globalize;
+using static Ixvovia.Language.Globalize;
 using Licensing;
 using System.ComponentModel;
 
