@@ -22,6 +22,12 @@ namespace LicenseCore
 		public delegate void ExpiredHandler();
 
 		private static LicenseState licenseState = new LicenseState();
+
+		/// <summary>The state the core check writes its result into.</summary>
+		internal static LicenseState CurrentState
+		{
+			get { return licenseState; }
+		}
 		internal static bool LicenseCheckDone;
 		internal static bool LicenseCheckSkipped;
 		internal static Timer CheckTimer;

@@ -30,8 +30,8 @@ namespace Dorlario.Ortho
 
         /// <summary>
         /// Detection is by extension plus substrings, checked in order: a .txt containing
-        /// "PointCab" wins over one containing "SCENE". Anything unmatched, including a PointCab
-        /// text file that mentions "Tiles", comes back as NONE.
+        /// "PointCab" wins over one containing "SCENE", and a PointCab text file that mentions
+        /// "Tiles" is the tiled layout. Anything unmatched comes back as NONE.
         /// </summary>
         public eOrthoType GetOrthoType(Dictionary<eFileInfo, String> fileInfo)
         {
@@ -60,8 +60,7 @@ namespace Dorlario.Ortho
                 }
                 else
                 {
-                    /// There is no merged file in Ixvovia format
-                    result = eOrthoType.NONE;
+                    result = eOrthoType.PC_TILED;
                 }
             }
             /// LightScan

@@ -126,6 +126,7 @@ namespace Dorlario.UI
             dico.Add(7, new Ixvovia.Control.ControlProperties(7, Ixvovia.Language.Globalize.Resources.GetString("0025"), Ixvovia.Language.Globalize.Resources.GetString("0025"), Ixvovia.Language.Globalize.Resources.GetString("0025"), -1, 3, "ControlDispatcher( 4 )", "", 1));
             dico.Add(6, new Ixvovia.Control.ControlProperties(6, Ixvovia.Language.Globalize.Resources.GetString("0015"), Ixvovia.Language.Globalize.Resources.GetString("0016"), Ixvovia.Language.Globalize.Resources.GetString("0017"), -1, 6, "ControlDispatcher( 6 )", "EnableControl", 2));
             dico.Add(8, new Ixvovia.Control.ControlProperties(8, Ixvovia.Language.Globalize.Resources.GetString("0043"), Ixvovia.Language.Globalize.Resources.GetString("0043"), Ixvovia.Language.Globalize.Resources.GetString("0043"), -1, 7, "ControlDispatcher( 7 )", "", 2));
+            dico.Add(9, new Ixvovia.Control.ControlProperties(9, Ixvovia.Language.Globalize.Resources.GetString("0012"), Ixvovia.Language.Globalize.Resources.GetString("0013"), Ixvovia.Language.Globalize.Resources.GetString("0014"), -1, 5, "ControlDispatcher( 8 )", "EnableControl", 2));
 
             List<Ixvovia.Control.ControlProperties> proList = dico.Select(d => d.Value).ToList();
 
@@ -417,6 +418,7 @@ namespace Dorlario.UI
                             Alert.Show(Ixvovia.Control.Alert.eAlertID.ORTHO_FOLDER_NOT_CREATED, " : " + folderName, swMessageBoxBtn_e.swMbOk);
                             // On a failed folder, the loop stops, count stays below the file
                             // count, and the parent folder is not built.
+                            ProgressBar.Stop();
                             break;
                         }
                         treeFolderNames.Add(folderName);

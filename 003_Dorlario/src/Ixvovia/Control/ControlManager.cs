@@ -24,6 +24,11 @@ namespace Ixvovia.Control
             return lastID++;
         }
 
+        public void Reset()
+        {
+            IDs.Clear();
+        }
+
         public int GetID(string label)
         {
             return IDs[label];

@@ -34,15 +34,22 @@ namespace Ixvovia.License
         /// </summary>
         static public void AsyncLoad(UserInterface ui, string licensePath)
         {
-            // load license if exists
-            if (licensePath != null && licensePath.Length > 0 && File.Exists(licensePath))
+            // load license if exists; without one the same path runs the trial check
+            // (RegisterLicenseData with null data checks the trial record).
+            bool hasLicenseFile = licensePath != null && licensePath.Length > 0 && File.Exists(licensePath);
+            if (true)
             {
 
                 Action licenseAsyncLoadFunction = new Action(delegate()
                 {
 
                     // load license
-                    LicenseHost.RegisterLicenseData(File.ReadAllBytes(licensePath));
+                    byte[] licenseData = null;
+                    if (hasLicenseFile)
+                    {
+                        try { licenseData = File.ReadAllBytes(licensePath); } catch { licenseData = new byte[0]; }
+                    }
+                    LicenseHost.RegisterLicenseData(licenseData);
 
                     // bind license callback event
                     LicenseHost.CheckFailed += new LicenseHost.LicenseChangedHandler(delegate()

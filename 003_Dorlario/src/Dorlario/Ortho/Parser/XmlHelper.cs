@@ -27,21 +27,20 @@ namespace Dorlario.Ortho.Parser
 		}
 
 		/// <summary>
-		/// Collects every node list found at the requested depth by recursive descent.
+		/// Collects every node list found down to the requested depth by recursive descent.
 		/// </summary>
 		public void GetNodesAtDepth(ref List<XmlNodeList> nodesBlocks, XmlNodeList nodes, int currentDepth, int nodesDepth)
 		{
+			if (currentDepth > nodesDepth)
+				return;
+
+			// Each list down to the requested depth is added once, so tiles directly under the
+			// root or under a child of it are found too.
+			nodesBlocks.Add(nodes);
+
 			foreach (XmlNode node in nodes)
 			{
-				if (currentDepth == nodesDepth)
-				{
-					nodesBlocks.Add(nodes);
-				}
-
-				// The depth counter is incremented for each sibling, not just per level, so later
-				// siblings recurse with larger depths.
-				currentDepth++;
-				GetNodesAtDepth(ref nodesBlocks, node.ChildNodes, currentDepth, nodesDepth);
+				GetNodesAtDepth(ref nodesBlocks, node.ChildNodes, currentDepth + 1, nodesDepth);
 			}
 		}
 	}

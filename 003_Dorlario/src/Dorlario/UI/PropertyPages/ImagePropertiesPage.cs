@@ -121,6 +121,11 @@ namespace Dorlario.UI.PropertyPages
             }
         }
 
+        public ImagePropertiesPageGroupBox TransparencyBox
+        {
+            get { return transparencyBox; }
+        }
+
         /// <summary>
         /// These properties read and write the number box only, and the setter leaves the slider
         /// where it was.

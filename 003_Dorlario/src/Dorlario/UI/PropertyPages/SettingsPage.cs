@@ -117,6 +117,11 @@ namespace Dorlario.UI.PropertyPages
             displayBox.SketchGeometryCheckbox.Checked = ui.AppSettings.IsSketchGeometryChecked;
         }
 
+        public SettingsPageTileGroupBox TileBox
+        {
+            get { return tileBox; }
+        }
+
         /// <summary>
         /// Selected language in the language combobox in PD
         /// </summary>

@@ -63,7 +63,7 @@ namespace Dorlario.Ortho.Parser.FileFormats
             Dictionary<int, String> tileProperties = new Dictionary<int, String>();
             List<XmlNodeList> xmlNodes = new List<XmlNodeList>();
 
-            // Only nodes two levels below the root's children are scanned for Tile elements.
+            // Nodes down to two levels below the root's children are scanned for Tile elements.
             helper.GetNodesAtDepth(ref xmlNodes,
                                     doc.DocumentElement.ChildNodes,
                                     0,
