@@ -18,9 +18,10 @@ namespace Ixvovia.Language
         static Globalize()
         {
             string strExecutable = Assembly.GetExecutingAssembly().CodeBase;
-            // CodeBase is a file URI, so Uri.LocalPath turns it back into a path. Resources are
+            // CodeBase is a file URI, so Uri.LocalPath turns it back into a path before its folder
+            // is taken (the folder of the URI text is no URI on every runtime). Resources are
             // looked up in the folder beside the assembly's parent folder.
-            strResourcesPath = new Uri(Path.GetDirectoryName(strExecutable)).LocalPath + "\\..\\Resources";
+            strResourcesPath = Path.GetDirectoryName(new Uri(strExecutable).LocalPath) + "\\..\\Resources";
         }
 
         /// <summary>

@@ -21,6 +21,8 @@ namespace Ixvovia.Registry
             // already exist keep their current ACL.
             rs = new RegistrySecurity();
             string username = Environment.UserDomainName + @"\" + Environment.UserName;
+            // Mono cannot map account names; the key then keeps the default access.
+            try {
             rs.AddAccessRule(new RegistryAccessRule(username, RegistryRights.QueryValues | 
                 RegistryRights.SetValue | 
                 RegistryRights.CreateSubKey | 
@@ -31,6 +33,8 @@ namespace Ixvovia.Registry
                 InheritanceFlags.None,
                 PropagationFlags.None,
                 AccessControlType.Allow));
+            }
+            catch (System.Security.Principal.IdentityNotMappedException) { }
         }
 
         /// <summary>
