@@ -97,7 +97,7 @@ namespace HostExample
                     double[] p = args.Skip(1).Select(double.Parse).Concat(new double[3]).Take(3).ToArray();
                     Part.UserSelect(decal.Entities[0], p[0], p[1], p[2], true);
                     break;
-                case "selectfeature": Part.UserSelect(Part.FindFeature(arg), 0, 0, 0, true); break;
+                case "selectfeature": Part.UserSelect(Part.Features.First(f => f.Name.StartsWith(arg)), 0, 0, 0, true); break;
                 case "clear": Part.UserClearSelection(); break;
                 default: output.WriteLine("unknown command: " + line); return;
             }
@@ -172,7 +172,11 @@ namespace HostExample
                 }
                 foreach (DecalImpl d in Part.Decals)
                 {
-                    output.WriteLine("  decal {0}: {1} {2}x{3} brightness {4} transparency {5}", d.DecalID, d.FileName, d.Width, d.Height, d.Brightness, d.Transparency);
+                    output.WriteLine("  decal {0}: {1} {2}x{3} brightness {4} transparency {5} mask {6}", d.DecalID, d.FileName, d.Width, d.Height, d.Brightness, d.Transparency, d.MaskType);
+                }
+                foreach (CameraImpl camera in Part.Cameras)
+                {
+                    output.WriteLine("  camera: " + camera.Name);
                 }
             }
             for (; messagesShown < App.Messages.Count; messagesShown++)

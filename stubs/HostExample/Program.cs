@@ -16,7 +16,7 @@ namespace HostExample
         ///   set ID VALUE / press ID   set a control's value / press a button
         ///   ok / cancel               close the open property page
         ///   selectface N [X Y Z]      select the face of decal N at a point
-        ///   selectfeature NAME / clear  select a feature / clear the selection
+        ///   selectfeature NAME / clear  select the first feature whose name starts so / clear
         ///   new                       make a new part
         /// </summary>
         [STAThread]

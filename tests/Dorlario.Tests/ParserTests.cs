@@ -12,10 +12,7 @@ namespace Dorlario.Tests
     {
         private static Dictionary<eFileInfo, string> FileInfo(string file)
         {
-            DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "tests", "data")))
-                dir = dir.Parent;
-            string path = Path.Combine(dir.FullName, "tests", "data", file);
+            string path = Machine.Data(file);
             return new Dictionary<eFileInfo, string>
             {
                 { eFileInfo.PATH, path },

@@ -35,14 +35,43 @@ namespace Licensing
             internal static readonly string CommonDataFolder = Path.DirectorySeparatorChar + "Dorlario" + Path.DirectorySeparatorChar;
         }
 
-        /// <summary>Trial record: the TrialLicensing record plus the Revision the loaders compare.</summary>
+        /// <summary>
+        /// Trial record: the fields of the TrialLicensing record plus the Revision the loaders
+        /// compare. It is stored in its own form: the record's Serialize builds its text from
+        /// hidden strings, which are not decoded here, so its dates would not read back and every
+        /// start would begin the trial again.
+        /// </summary>
         internal class LicenseData : TrialLicensing.LicenseChecker.LicenseRecord
         {
             internal int Revision;
 
             internal string SaveEncrypted(byte[] key, byte[] iv)
             {
-                return Serialize(key, iv);
+                string text = string.Join(";", IssueDate.Ticks, ValidUntilDate.Ticks, UsageLimit, IsActivated, Revision);
+                using (SymmetricAlgorithm alg = Aes.Create())
+                using (ICryptoTransform t = alg.CreateEncryptor(key, iv))
+                {
+                    byte[] plain = Encoding.Unicode.GetBytes(text);
+                    return Convert.ToBase64String(t.TransformFinalBlock(plain, 0, plain.Length));
+                }
+            }
+
+            /// <summary>Throws on a record that does not decrypt or parse, as the loaders expect.</summary>
+            internal new bool LoadEncrypted(string data, byte[] key, byte[] iv)
+            {
+                byte[] cipher = Convert.FromBase64String(data);
+                string[] parts;
+                using (SymmetricAlgorithm alg = Aes.Create())
+                using (ICryptoTransform t = alg.CreateDecryptor(key, iv))
+                {
+                    parts = Encoding.Unicode.GetString(t.TransformFinalBlock(cipher, 0, cipher.Length)).Split(';');
+                }
+                IssueDate = new DateTime(long.Parse(parts[0]));
+                ValidUntilDate = new DateTime(long.Parse(parts[1]));
+                UsageLimit = int.Parse(parts[2]);
+                IsActivated = bool.Parse(parts[3]);
+                Revision = int.Parse(parts[4]);
+                return true;
             }
         }
 
