@@ -12,8 +12,7 @@ namespace Licensing
 
     /// <summary>
     /// Core of the licence provider the add-in names, written from the callers in LicenseCore,
-    /// LicenseChecks, CryptoHelpers and KeyProtection. The trial record type is joined with the
-    /// record already held by TrialLicensing.LicenseChecker (LicenseRecord).
+    /// LicenseChecks, CryptoHelpers and KeyProtection.
     /// </summary>
     internal partial class LicenseStateStore
     {
@@ -36,13 +35,17 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Trial record: the fields of the TrialLicensing record plus the Revision the loaders
-        /// compare. It is stored in its own form: the record's Serialize builds its text from
-        /// hidden strings, which are not decoded here, so its dates would not read back and every
-        /// start would begin the trial again.
+        /// Trial record: the fields the trial check reads (as in TrialLicensing's LicenseRecord)
+        /// plus the Revision the loaders compare. It is stored in its own form: LicenseRecord's
+        /// Serialize builds its text from hidden strings, which are not decoded here, so its dates
+        /// would not read back and every start would begin the trial again.
         /// </summary>
-        internal class LicenseData : TrialLicensing.LicenseChecker.LicenseRecord
+        internal class LicenseData
         {
+            internal DateTime IssueDate = DateTime.Today;
+            internal DateTime ValidUntilDate = DateTime.Today;
+            internal int UsageLimit;
+            internal bool IsActivated = true;
             internal int Revision;
 
             internal string SaveEncrypted(byte[] key, byte[] iv)
@@ -57,7 +60,7 @@ namespace Licensing
             }
 
             /// <summary>Throws on a record that does not decrypt or parse, as the loaders expect.</summary>
-            internal new bool LoadEncrypted(string data, byte[] key, byte[] iv)
+            internal bool LoadEncrypted(string data, byte[] key, byte[] iv)
             {
                 byte[] cipher = Convert.FromBase64String(data);
                 string[] parts;
@@ -299,10 +302,9 @@ namespace Licensing
             File.WriteAllText(Path.Combine(directory, name + ".dat"), content, Encoding.Unicode);
         }
 
-        /// <summary>Joined with HardwareFingerprint.MachineIdProvider's file reader.</summary>
         internal static byte[] ReadAllFileBytes(string path)
         {
-            return HardwareFingerprint.MachineIdProvider.ReadAllFileBytes(path);
+            return File.ReadAllBytes(path);
         }
     }
 }
