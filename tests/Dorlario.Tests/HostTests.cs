@@ -19,12 +19,29 @@ namespace Dorlario.Tests
         }
 
         [Fact]
-        public void TrialRunOutDisablesTheCommandsAndStaysOver()
+        public void TrialCountsDownFromTheRecordedStart()
         {
             Machine machine = new Machine();
+            WriteTrialRecord(machine, -10, -1);
+
+            Assert.Contains("Trial days remaining: " + (LicenseStateStore.TrialLengthDays - 10), machine.Run("click About"));
+        }
+
+        private static void WriteTrialRecord(Machine machine, int issuedDays, int lastSeenDays)
+        {
             LicenseStateStore.LicenseData record = new LicenseStateStore.LicenseData();
-            record.IssueDate = record.ValidUntilDate = DateTime.Today.AddDays(-LicenseStateStore.TrialLengthDays);
+            record.IssueDate = DateTime.Today.AddDays(issuedDays);
+            record.ValidUntilDate = DateTime.Today.AddDays(lastSeenDays);
             LicenseStateStore.WriteFolderFile(machine.Bin, LicenseStateStore.DefaultKeyName, record.SaveEncrypted(LicenseStateStore.EncryptionKey, LicenseStateStore.EncryptionIV));
+        }
+
+        [Theory]
+        [InlineData(-LicenseStateStore.TrialLengthDays, -LicenseStateStore.TrialLengthDays)]
+        [InlineData(0, 1)] // the clock was set back before the last day seen
+        public void TrialRunOutDisablesTheCommandsAndStaysOver(int issuedDays, int lastSeenDays)
+        {
+            Machine machine = new Machine();
+            WriteTrialRecord(machine, issuedDays, lastSeenDays);
 
             string output = machine.Run("click About");
             Assert.Contains("[off] Add ortho images", output);
