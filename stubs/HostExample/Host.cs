@@ -73,6 +73,10 @@ namespace HostExample
             switch (words[0])
             {
                 case "commands":
+                    foreach (CommandGroupImpl group in App.CommandManager.Groups.Values)
+                    {
+                        output.WriteLine("group {0}: icons {1}", group.Title, group.LargeIconList != "" && group.SmallIconList != "" ? "embedded" : "missing");
+                    }
                     foreach (CommandItem item in Commands)
                     {
                         output.WriteLine("  [{0}] {1} -> {2}", IsEnabled(item) ? "on " : "off", item.Name, item.CallbackFunction);

@@ -15,6 +15,8 @@ namespace Dorlario.Tests
 
             foreach (string command in new[] { "Add ortho images", "Remove ortho folder", "Image properties", "Show/hide tiles", "Invert background", "Insert camera", "Settings" })
                 Assert.Contains("[on ] " + command + " -> ControlDispatcher(", output);
+            Assert.Contains("icons embedded", output);
+            Assert.DoesNotContain("icons missing", output);
             Assert.Contains("Trial days remaining: 30", output);
         }
 
