@@ -44,7 +44,7 @@ namespace HostExample
             Addin.ConnectToSW(App, 1);
             Part = App.NewPart();
             // The licence state arrives from the add-in's own timer; give it the time it takes.
-            for (int i = 0; i < 40 && CallEnable("EnableControl") == 0; i++)
+            for (int i = 0; i < 80 && CallEnable("EnableControl") == 0; i++)
             {
                 Thread.Sleep(100);
             }
@@ -199,7 +199,7 @@ namespace HostExample
             foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible && answered.Add(f)).ToList())
             {
                 System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-                timer.Interval = 500;
+                timer.Interval = 1000;
                 timer.Tick += delegate { timer.Stop(); timer.Dispose(); Answer(form); };
                 timer.Start();
             }

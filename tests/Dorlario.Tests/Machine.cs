@@ -54,9 +54,10 @@ namespace Dorlario.Tests
             start.EnvironmentVariables.Remove("XDG_DATA_HOME");
             using (Process process = Process.Start(start))
             {
-                string output = process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
-                return output;
+                System.Threading.Tasks.Task<string> output = process.StandardOutput.ReadToEndAsync();
+                if (!process.WaitForExit(180000))
+                    process.Kill();
+                return output.Result;
             }
         }
     }
