@@ -20,7 +20,7 @@ namespace LicenseGuard {
 
     partial class ActivationLicenseProvider: LicenseProvider {
 
-        class LicenseSession {
+        partial class LicenseSession {
             internal static LicenseSession Instance;
             internal System.Threading.Timer ExpiryTimer;
             ulong ProductId;
