@@ -298,29 +298,12 @@ namespace LicenseGuard
 
             private BigInteger ToInteger()
             {
-                BigInteger value = BigInteger.Zero;
-                for (int i = (int)length - 1; i >= 0; i--)
-                {
-                    value = (value << 32) + words[i];
-                }
-                return value;
+                return TrialLicensing.LicenseChecker.BigNumber.ToInteger(words, length);
             }
 
-            /// <summary>Big-endian bytes without leading zeros.</summary>
             private static byte[] ToBigEndian(BigInteger value)
             {
-                byte[] bytes = value.ToByteArray();
-                int count = bytes.Length;
-                while (count > 1 && bytes[count - 1] == 0)
-                {
-                    count--;
-                }
-                byte[] result = new byte[count];
-                for (int i = 0; i < count; i++)
-                {
-                    result[i] = bytes[count - 1 - i];
-                }
-                return result;
+                return TrialLicensing.LicenseChecker.BigNumber.ToBigEndian(value);
             }
 
             internal byte[] GetBytes()

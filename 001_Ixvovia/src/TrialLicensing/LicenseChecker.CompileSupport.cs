@@ -116,6 +116,12 @@ namespace TrialLicensing
 
             private BigInteger ToInteger()
             {
+                return ToInteger(words, length);
+            }
+
+            /// <summary>The value of the low length words, least significant first; the other copies use it too.</summary>
+            internal static BigInteger ToInteger(uint[] words, uint length)
+            {
                 BigInteger value = BigInteger.Zero;
                 for (int i = (int)length - 1; i >= 0; i--)
                     value = (value << 32) + words[i];
@@ -123,7 +129,7 @@ namespace TrialLicensing
             }
 
             /// <summary>Big-endian bytes without leading zeros.</summary>
-            private static byte[] ToBigEndian(BigInteger value)
+            internal static byte[] ToBigEndian(BigInteger value)
             {
                 byte[] bytes = value.ToByteArray();
                 int count = bytes.Length;
