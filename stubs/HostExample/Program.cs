@@ -24,6 +24,12 @@ namespace HostExample
         {
             Host host = new Host(Console.Out);
             host.Start();
+            return Run(host, args);
+        }
+
+        /// <summary>Runs the commands on a started host, then stops it.</summary>
+        public static int Run(Host host, string[] args)
+        {
             Console.WriteLine("add-in loaded: " + Host.AddinType);
             host.Execute("commands");
             IEnumerable<string> lines = args.Length > 0 ? args : ReadLines();

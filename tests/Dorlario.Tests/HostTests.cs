@@ -1,55 +1,28 @@
 using System;
 using System.Linq;
-using Licensing;
 using Xunit;
 
 namespace Dorlario.Tests
 {
-    /// <summary>The add-in's jobs, each started in the host example on a clean machine.</summary>
+    /// <summary>
+    /// Starts of the host example on a clean machine, and the add-in's jobs, each started behind
+    /// the licence check.
+    /// </summary>
     public class HostTests
     {
         [Fact]
-        public void FirstStartBeginsTheTrialWithEveryCommandOn()
+        public void CleanStartWithoutALicenceFileLeavesTheJobsGreyedOut()
         {
-            string output = new Machine().Run("click About");
+            string output = new Machine().Run("click About", "click Add ortho images");
 
-            foreach (string command in new[] { "Add ortho images", "Remove ortho folder", "Image properties", "Show/hide tiles", "Invert background", "Insert camera", "Settings" })
-                Assert.Contains("[on ] " + command + " -> ControlDispatcher(", output);
+            foreach (string command in new[] { "Add ortho images", "Remove ortho folder", "Image properties", "Show/hide tiles", "Invert background", "Insert camera" })
+                Assert.Contains("[off] " + command + " -> ControlDispatcher(", output);
+            Assert.Contains("[on ] Settings", output);
+            Assert.Contains("[on ] About", output);
             Assert.Contains("icons embedded", output);
             Assert.DoesNotContain("icons missing", output);
-            Assert.Contains("Trial days remaining: 30", output);
-        }
-
-        [Fact]
-        public void TrialCountsDownFromTheRecordedStart()
-        {
-            Machine machine = new Machine();
-            WriteTrialRecord(machine, -10, -1);
-
-            Assert.Contains("Trial days remaining: " + (LicenseStateStore.TrialLengthDays - 10), machine.Run("click About"));
-        }
-
-        private static void WriteTrialRecord(Machine machine, int issuedDays, int lastSeenDays)
-        {
-            LicenseStateStore.LicenseData record = new LicenseStateStore.LicenseData();
-            record.IssueDate = DateTime.Today.AddDays(issuedDays);
-            record.ValidUntilDate = DateTime.Today.AddDays(lastSeenDays);
-            LicenseStateStore.WriteFolderFile(machine.Bin, LicenseStateStore.DefaultKeyName, record.SaveEncrypted(LicenseStateStore.EncryptionKey, LicenseStateStore.EncryptionIV));
-        }
-
-        [Theory]
-        [InlineData(-LicenseStateStore.TrialLengthDays, -LicenseStateStore.TrialLengthDays)]
-        [InlineData(0, 1)] // the clock was set back before the last day seen
-        public void TrialRunOutDisablesTheCommandsAndStaysOver(int issuedDays, int lastSeenDays)
-        {
-            Machine machine = new Machine();
-            WriteTrialRecord(machine, issuedDays, lastSeenDays);
-
-            string output = machine.Run("click About");
-            Assert.Contains("[off] Add ortho images", output);
-            Assert.Contains("[on ] Settings", output);
-            Assert.Contains("Trial expired", output);
-            Assert.Contains("Trial expired", machine.Run("click About"));
+            Assert.Contains("License status unknown", output);
+            Assert.Contains("command is greyed out: Add ortho images", output);
         }
 
         [Fact]
@@ -73,7 +46,7 @@ namespace Dorlario.Tests
         public void AddOrthoLoadsEachFormatIntoDecalsAndFoldersAndRefusesOtherFiles()
         {
             string files = string.Join(";", new[] { "one_tile.lse", "several_tiles.lse", "pointcab_merged.txt", "pointcab_tiled.txt", "scene_merged.txt" }.Select(Machine.Data));
-            string output = new Machine().Run("file " + files, "click Add ortho images", "file " + Machine.Data("not_ortho.txt"), "click Add ortho images");
+            string output = new Machine().RunBehindLicenceCheck("file " + files, "click Add ortho images", "file " + Machine.Data("not_ortho.txt"), "click Add ortho images");
 
             foreach (string name in new[] { "one_tile", "several_tiles", "pointcab_merged", "pointcab_tiled", "scene_merged" })
                 Assert.Contains("FtrFolder:" + name + "-", output);
@@ -85,7 +58,7 @@ namespace Dorlario.Tests
         [Fact]
         public void ImagePageAppliesLuminosityAndTransparencyToTheSelectedDecals()
         {
-            string output = new Machine().Run("file " + Machine.Data("one_tile.lse") + ";" + Machine.Data("several_tiles.lse"), "click Add ortho images",
+            string output = new Machine().RunBehindLicenceCheck("file " + Machine.Data("one_tile.lse") + ";" + Machine.Data("several_tiles.lse"), "click Add ortho images",
                 "selectface 2", "click Image properties", "set 1 40", "set 5 30", "page", "press 6", "ok");
 
             Assert.Contains("2 Luminosity / Luminosity: 40", output);

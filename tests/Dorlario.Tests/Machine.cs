@@ -42,7 +42,18 @@ namespace Dorlario.Tests
         /// <summary>Starts the host example with these commands and returns what it printed.</summary>
         public string Run(params string[] commands)
         {
-            ProcessStartInfo start = new ProcessStartInfo("mono", "HostExample.exe");
+            return Start("HostExample.exe", commands);
+        }
+
+        /// <summary>Starts the tests' Launcher: the host example, enabled after the licence check.</summary>
+        public string RunBehindLicenceCheck(params string[] commands)
+        {
+            return Start("Dorlario.Tests.exe", commands);
+        }
+
+        private string Start(string program, string[] commands)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", program);
             foreach (string command in commands)
                 start.Arguments += " \"" + command.Replace("\"", "\\\"") + "\"";
             start.WorkingDirectory = Bin;

@@ -4,10 +4,10 @@ using Xunit;
 
 namespace Dorlario.Tests
 {
-    /// <summary>The tools that work on loaded tiles, from one start of the host example.</summary>
+    /// <summary>The tools that work on loaded tiles, from one start behind the licence check.</summary>
     public class TileToolTests
     {
-        private static readonly Lazy<string[]> Steps = new Lazy<string[]>(() => Regex.Split(new Machine().Run(
+        private static readonly Lazy<string[]> Steps = new Lazy<string[]>(() => Regex.Split(new Machine().RunBehindLicenceCheck(
             "file " + Machine.Data("several_tiles.lse"), "click Add ortho images", "selectface 1 0 0 0",
             "click Show/hide tiles", "click Invert background", "click Insert camera",
             "clear", "selectfeature Orthoimages", "click Remove ortho folder"), "\n> "));

@@ -34,22 +34,15 @@ namespace Ixvovia.License
         /// </summary>
         static public void AsyncLoad(UserInterface ui, string licensePath)
         {
-            // load license if exists; without one the same path runs the trial check
-            // (RegisterLicenseData with null data checks the trial record).
-            bool hasLicenseFile = licensePath != null && licensePath.Length > 0 && File.Exists(licensePath);
-            if (true)
+            // load license if exists
+            if (licensePath != null && licensePath.Length > 0 && File.Exists(licensePath))
             {
 
                 Action licenseAsyncLoadFunction = new Action(delegate()
                 {
 
                     // load license
-                    byte[] licenseData = null;
-                    if (hasLicenseFile)
-                    {
-                        try { licenseData = File.ReadAllBytes(licensePath); } catch { licenseData = new byte[0]; }
-                    }
-                    LicenseHost.RegisterLicenseData(licenseData);
+                    LicenseHost.RegisterLicenseData(File.ReadAllBytes(licensePath));
 
                     // bind license callback event
                     LicenseHost.CheckFailed += new LicenseHost.LicenseChangedHandler(delegate()
