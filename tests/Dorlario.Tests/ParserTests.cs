@@ -27,6 +27,7 @@ namespace Dorlario.Tests
         [InlineData("scene_merged.txt", eOrthoType.SC_MERGED, "ortho.png")]
         [InlineData("one_tile.lse", eOrthoType.PC_LSE, "ortho.png")]
         [InlineData("several_tiles.lse", eOrthoType.PC_LSE, "tile_0.png", "tile_1.png")]
+        [InlineData("tiles_other_order.lse", eOrthoType.PC_LSE, "tile_0.png", "tile_1.png")]
         public void FileGivesItsTilesAndBox(string file, eOrthoType type, params string[] images)
         {
             Infos infos = new ParserDispatcher(null, null).GetOrthoInfos(type, FileInfo(file));

@@ -85,8 +85,8 @@ namespace Dorlario
                 licensePath = defaultValues["LicensePath"];
                 ok2 = false;
             }
-            // Only non-negative whole numbers are accepted, so 3 passes but 2.5 or -1 do not.
-            if (!Regex.IsMatch(tileSelectionRadius, @"^\d+$"))
+            // Only non-negative numbers are accepted, so 3 and 2.5 pass but -1 does not.
+            if (!Regex.IsMatch(tileSelectionRadius, @"^\d+([.,]\d+)?$"))
             {
                 tileSelectionRadius = defaultValues["TileSelectionRadius"];
                 ok2 = false;

@@ -76,14 +76,19 @@ namespace Ixvovia
         /// <returns>True if successfully set; false otherwise</returns>
         public bool Set<T>(string key, T value)
         {
+            // Opening for storing writes a fresh stream, so the pairs already stored are read
+            // first and written again with this one.
+            Dictionary<string, string> pairs = this.GetAll() ?? new Dictionary<string, string>();
             this.OpenStream(true, STORAGE_STREAM_NAME);
             if (!this.isOpen)
                 return false;
 
             // Each pair is written as <key>:<value> in ASCII, so non-ASCII characters in keys or
-            // values are not kept. Opening for storing writes a fresh stream, so each call leaves
-            // only this one pair.
+            // values are not kept.
             string line = "<" + key + ">:<" + value.ToString() + ">";
+            foreach (KeyValuePair<string, string> pair in pairs)
+                if (pair.Key != key)
+                    line = "<" + pair.Key + ">:<" + pair.Value + ">" + line;
             Byte[] lineAsByteArr;
             lineAsByteArr = System.Text.Encoding.ASCII.GetBytes(line);
 
@@ -170,12 +175,11 @@ namespace Ixvovia
             ModelDoc2 swModelDoc = (ModelDoc2)iSwApp.ActiveDoc;
 
             System.Runtime.InteropServices.ComTypes.IStream stream = null;
-            // A second storage handle is requested for the same stream while the first from
-            // OpenStream is still held.
-            stream = swModelDoc.IGet3rdPartyStorage(STORAGE_STREAM_NAME, false);
+            // The stream OpenStream has taken is read; CloseStream below releases it.
+            stream = this.stream;
             if (stream == null)
             {
-                swModelDoc.IRelease3rdPartyStorage(STORAGE_STREAM_NAME);
+                this.CloseStream(STORAGE_STREAM_NAME);
                 return null;
             }
 
@@ -187,27 +191,25 @@ namespace Ixvovia
             bool eof = false;
             while (!eof)
             {
+                stream.Read(buffer, buffLength, lpBytesRead);
                 if (Marshal.ReadInt32(lpBytesRead) == 0)
                 {
                     eof = true;
                 }
-                stream.Read(buffer, buffLength, lpBytesRead);
-                char[] tempBuffer = new char[buffer.Length / 2];
-                Buffer.BlockCopy(buffer, 0, tempBuffer, 0, buffer.Length);
-                sb.Append(tempBuffer);
+                sb.Append(Encoding.ASCII.GetString(buffer, 0, Marshal.ReadInt32(lpBytesRead)));
             }
             Marshal.FreeHGlobal(lpBytesRead);
 
             this.CloseStream(STORAGE_STREAM_NAME);
 
             Dictionary<string, string> dicoResults = new Dictionary<string,string>();
-            // Pattern with named groups for key and value; values longer than word characters will
-            // not match.
-            string regex = "<( ?<KEY>\\w* )>:<( ?<VALUE>\\w* )>";
+            // Pattern with named groups for key and value; like Get, a value ends at the first '>'.
+            string regex = "<(?<KEY>[^>]*)>:<(?<VALUE>[^>]*)>";
             Match match = Regex.Match(sb.ToString(), regex);
             while (match.Success)
             {
                 GroupCollection groups = match.Groups;
+                dicoResults[groups["KEY"].Value] = groups["VALUE"].Value;
 
                 match = match.NextMatch();
             }

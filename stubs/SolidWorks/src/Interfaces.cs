@@ -254,7 +254,7 @@ namespace SolidWorks.Interop.sldworks
     {
         int Show2(int options);
         object AddControl(int id, short controlType, string caption, short leftAlign, int options, string tip);
-        IPropertyManagerPageGroup AddGroupBox(int id, string caption, int options);
+        object AddGroupBox(int id, string caption, int options);
     }
 
     public interface IPropertyManagerPageControl
@@ -273,7 +273,7 @@ namespace SolidWorks.Interop.sldworks
         string Caption { get; set; }
         bool Expanded { get; set; }
         bool Visible { get; set; }
-        IPropertyManagerPageControl AddControl(int id, short controlType, string caption, short leftAlign, int options, string tip);
+        object AddControl(int id, short controlType, string caption, short leftAlign, int options, string tip);
     }
 
     public interface IPropertyManagerPageSlider

@@ -63,7 +63,7 @@ namespace SolidWorks.Interop.sldworks
             return c;
         }
 
-        public IPropertyManagerPageGroup AddGroupBox(int id, string caption, int options)
+        public object AddGroupBox(int id, string caption, int options)
         {
             var g = new PmpGroup(this, id, caption, options);
             Groups.Add(g);
@@ -88,7 +88,7 @@ namespace SolidWorks.Interop.sldworks
         public bool Visible { get; set; }
         public List<PmpControl> Controls { get; } = new List<PmpControl>();
 
-        public IPropertyManagerPageControl AddControl(int id, short controlType, string caption, short leftAlign, int options, string tip)
+        public object AddControl(int id, short controlType, string caption, short leftAlign, int options, string tip)
         {
             return Page.CreateControl(this, id, controlType, caption, leftAlign, options, tip);
         }

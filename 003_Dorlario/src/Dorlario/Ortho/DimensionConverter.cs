@@ -87,7 +87,7 @@ namespace Dorlario.Ortho
             {
                                 
                 Tile tilePlaneRef = cornerTiles[0];
-                // Both vectors point toward the top-left corner, so the sign is flipped for Y by
+                // Both vectors point away from the top-left corner, so the sign is flipped for Y by
                 // making beta negative. uX and uY then become unit axes pointing right and up from
                 // that corner. A tile with zero width or height divides by zero here.
                 Vector3D uVecX = Vector3D.Substract(tilePlaneRef.BoundingBox.TopLeftCorner, tilePlaneRef.BoundingBox.TopRightCorner);
@@ -121,9 +121,8 @@ namespace Dorlario.Ortho
                 for (int i = 0; i < cornerPoints.Count; i++)
                 {
                     Point3D pt = cornerPoints[i];
-                    // This is ptRef minus pt, and it is projected on the same axes, so each local
-                    // coordinate is the negative of the offset from ptRef. Example: a point 10
-                    // units to the right of ptRef gives x = -10.
+                    // Substract gives pt minus ptRef, so each local coordinate is the offset from
+                    // ptRef. Example: a point 10 units to the right of ptRef gives x = 10.
                     Vector3D diffVector = Vector3D.Substract(ptRef, pt);
                     double x = (diffVector.X * uX.X) + (diffVector.Y * uX.Y) + (diffVector.Z * uX.Z);
                     double y = (diffVector.X * uY.X) + (diffVector.Y * uY.Y) + (diffVector.Z * uY.Z);

@@ -20,8 +20,8 @@ namespace Dorlario.Ortho
         public void Delete()
         {
             ModelDoc2 modelDoc = (ModelDoc2)iSwApp.ActiveDoc;
-            // EditDelete removes the sketch, the plane and the surface that Select has just added
-            // to the selection.
+            // EditDelete removes the sketch, the plane and the surface, which Select has made the
+            // whole selection.
             if (Select()) modelDoc.EditDelete();
         }
 
@@ -32,7 +32,7 @@ namespace Dorlario.Ortho
             if (sketch != null && plane != null && refPlane != null)
             {
                 ModelDoc2 modelDoc = (ModelDoc2)iSwApp.ActiveDoc;
-                sketch.Select2(true, -1);
+                sketch.Select2(false, -1);
                 plane.Select2(true, -1);
                 refPlane.Select2(true, -1);
                 return true;

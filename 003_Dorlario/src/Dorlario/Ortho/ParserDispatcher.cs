@@ -42,6 +42,7 @@ namespace Dorlario.Ortho
             // The whole file is read into memory just to search for the marker strings.
             StreamReader reader = new StreamReader(filePath);
             String fileContent = reader.ReadToEnd();
+            reader.Dispose();
             eOrthoType result = eOrthoType.NONE;
             bool tiledFormat = false;
 

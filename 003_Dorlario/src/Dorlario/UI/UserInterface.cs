@@ -133,14 +133,15 @@ namespace Dorlario.UI
             bool isCmdGroupCreated = false;
             int[] cmdIDsDefined = proList.Select(x => x.ID).ToArray();
             object storedIDs;
-            // Stored IDs from the registry are compared with the IDs defined here; when they
-            // differ, the groups are recreated so the toolbar and menu show the current command
-            // set.
-            bool getDataResult = iCmdMgr.GetGroupDataFromRegistry(1, out storedIDs);
+            object storedMenuIDs;
+            // Stored IDs of both groups from the registry are compared with the IDs defined here;
+            // when they differ, the groups are recreated so the toolbar and menu show the current
+            // command set.
+            bool getDataResult = iCmdMgr.GetGroupDataFromRegistry(1, out storedMenuIDs);
             getDataResult |= iCmdMgr.GetGroupDataFromRegistry(0, out storedIDs);
             if (getDataResult) {
                 // CompareIDs sorts both lists, so only the set of IDs matters, not their order.
-                if (!CompareIDs((int[])storedIDs, cmdIDsDefined)) {
+                if (!CompareIDs(((int[])storedIDs ?? new int[0]).Concat((int[])storedMenuIDs ?? new int[0]).ToArray(), cmdIDsDefined)) {
                     isCmdGroupCreated = true;
                 }
             }
@@ -168,7 +169,7 @@ namespace Dorlario.UI
                 if (pro.Option == (int)swCommandItemType_e.swToolbarItem) {
                     // The returned index is stored on the item because get_CommandID needs it
                     // after activation.
-                    pro.Index = mainCmdGroup.AddCommandItem2(pro.Title, pro.Position, pro.Hint, pro.Tooltip, pro.IconID, pro.CallbackID, pro.EnableCallback, pro.IconID, pro.Option);
+                    pro.Index = mainCmdGroup.AddCommandItem2(pro.Title, pro.Position, pro.Hint, pro.Tooltip, pro.IconID, pro.CallbackID, pro.EnableCallback, pro.ID, pro.Option);
                 }
             }
 
@@ -176,7 +177,7 @@ namespace Dorlario.UI
                 if (pro.Option == (int)swCommandItemType_e.swMenuItem) {
                     // Menu items are added with no enable callback, so they are never greyed out
                     // by EnableControl.
-                    pro.Index = propCmdGroup.AddCommandItem2(pro.Title, pro.Position, pro.Hint, pro.Tooltip, pro.IconID, pro.CallbackID, "", pro.IconID, pro.Option);
+                    pro.Index = propCmdGroup.AddCommandItem2(pro.Title, pro.Position, pro.Hint, pro.Tooltip, pro.IconID, pro.CallbackID, "", pro.ID, pro.Option);
                 }
             }
 
@@ -527,6 +528,7 @@ namespace Dorlario.UI
                 Alert.Show(Ixvovia.Control.Alert.eAlertID.ORTHO_FOLDER_NOT_SELECTED, "", swMessageBoxBtn_e.swMbOk);
                 return;
             }
+            swModel.ClearSelection2(true);
          
             int cmp = 0;
             foreach (Feature selectedFeature in features) {

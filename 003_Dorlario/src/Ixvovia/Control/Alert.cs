@@ -53,6 +53,7 @@ namespace Ixvovia.Control
                 {eAlertID.SURFACE_BODY_FOLDER_NOT_FOUND,    "Surface Body Folder not found"},
                 {eAlertID.ORTHO_FOLDER_NOT_SELECTED,        "Please select an Orthoimage Folder first"},
                 {eAlertID.INVALID_COORDINATE_FILE,     "Unsupported orthoimage file format"},
+                {eAlertID.ORTHO_NOT_CREATED,                "Orthoimage cannot be created"},
                 {eAlertID.ORTHO_FOLDER_NOT_CREATED,         "Ortho Folder cannot be created"},
                 {eAlertID.SAVE_SETTINGS_CHANGES,            "Settings were saved sucessfully"},
                 {eAlertID.SELECT_A_DECAL,                   "Please select a decal"},
@@ -93,8 +94,7 @@ namespace Ixvovia.Control
         /// </summary>
         public int Show(eAlertID alertID, string suffix = "", swMessageBoxBtn_e mode = swMessageBoxBtn_e.swMbOk)
         {
-            // Throws KeyNotFoundException for ORTHO_NOT_CREATED, which has no message in the
-            // dictionary. A null iSwApp fails here if Create was never called.
+            // A null iSwApp fails here if Create was never called.
             return iSwApp.SendMsgToUser2(prefix + alertMsgs[alertID] + suffix, (int)swMessageBoxIcon_e.swMbWarning, (int)mode);
         }
 

@@ -21,7 +21,7 @@ namespace Ixvovia.PropertyPage
         {
             // The group is created expanded and visible. It must exist before AddControl, which
             // dereferences it.
-            this.group = propertyPage.SwPropertyPage.AddGroupBox(Id, this.title, 
+            this.group = (IPropertyManagerPageGroup)propertyPage.SwPropertyPage.AddGroupBox(Id, this.title, 
                         (int)(
                         swAddGroupBoxOptions_e.swGroupBoxOptions_Expanded |
                         swAddGroupBoxOptions_e.swGroupBoxOptions_Visible
@@ -41,7 +41,7 @@ namespace Ixvovia.PropertyPage
         {
             // The host API takes these enums as shorts, so each is cast. Id must be unique within
             // the page.
-            return this.group.AddControl(Id, (short)type, label, (short)alignment, (short)options, tip);
+            return (IPropertyManagerPageControl)this.group.AddControl(Id, (short)type, label, (short)alignment, (short)options, tip);
         }
     }
 }

@@ -44,10 +44,9 @@ namespace Ixvovia.Registry
         /// <param name="keyPath">The key path to create under HKEY_CURRENT_USER</param>
         public bool Create(string keyPath)
         {
-            // The returned key is not kept or closed here; callers must call Open afterwards to
-            // read or write values. The method reports true unconditionally, even though
-            // CreateSubKey can throw.
-            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(keyPath, RegistryKeyPermissionCheck.ReadWriteSubTree, rs);
+            // The returned key is closed here; callers must call Open afterwards to read or write
+            // values. The method reports true unconditionally, even though CreateSubKey can throw.
+            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(keyPath, RegistryKeyPermissionCheck.ReadWriteSubTree, rs).Close();
             return true;
         }
 
@@ -58,8 +57,8 @@ namespace Ixvovia.Registry
         /// <param name="isWritable">True if the key must have write rights, false to simply read the key</param>
         public bool Open(string keyPath, bool isWritable)
         {
-            // Replaces any key already held without closing it, so Close should be called before
-            // reopening.
+            // Any key already held is closed first.
+            Close();
             key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(keyPath, isWritable);
             return (key != null) ? true : false;
         }
@@ -70,11 +69,11 @@ namespace Ixvovia.Registry
         /// </summary>
         public void Close()
         {
-            // The field is not cleared after closing, so IsOpen stays true and later reads or
-            // writes go to a closed key.
+            // The field is cleared, so IsOpen is false and later writes return false.
             if (key != null)
             {
                 key.Close();
+                key = null;
             }
         }
 

@@ -22,8 +22,7 @@ namespace Dorlario.Ortho.Parser.FileFormats
         /// </summary>
         public PointCabTiledXmlFile()
         {
-            // The keys are arbitrary ids, but the ElementAt lookup below depends on this insertion
-            // order. Reordering these entries changes which id each property is stored under.
+            // The keys are arbitrary ids; each property is stored under the id of its name.
             pattern = new Dictionary<int, String>()
             {
                 { 0,"FilePath;;;3"},
@@ -84,10 +83,9 @@ namespace Dorlario.Ortho.Parser.FileFormats
                             {
                                 if (propNode.Name == xmlNode.Value.Name)
                                 {
-                                    // The id is taken by the order in which properties appear in
-                                    // the tile, not by which name matched. Children in a different
-                                    // order therefore end up stored under the wrong ids.
-                                    int idKey = pattern.ElementAt(propIndex).Key;
+                                    // The id is the one of the name that matched, so children may
+                                    // come in any order.
+                                    int idKey = xmlNode.Key;
 
                                     // Path
                                     if (xmlNode.Key == 0)
