@@ -1,14 +1,14 @@
 using System.ServiceModel;
-using ObfuscationSupport;
+using System.Reflection;
 
 /// <summary>
 /// WCF contract exchanging raw bytes.
 /// </summary>
-[Exclusion(Exclude = true, StripAfterObfuscation = false)]
+[Obfuscation(Exclude = true, StripAfterObfuscation = false)]
 [ServiceContract]
 public interface ILicenseService
 {
-    [Exclusion(Exclude = true, StripAfterObfuscation = false)]
+    [Obfuscation(Exclude = true, StripAfterObfuscation = false)]
     [OperationContract]
     byte[] ExchangeBytes(byte[] data);
 }

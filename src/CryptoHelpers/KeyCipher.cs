@@ -6,9 +6,9 @@ namespace CryptoHelpers
 
 	using LicenseChecks;
 	using Licensing;
-	using ObfuscationSupport;
+	using System.Reflection;
 
-	[Exclusion(Exclude=true, ApplyToMembers=true, StripAfterObfuscation=true)]
+	[Obfuscation(Exclude=true, ApplyToMembers=true, StripAfterObfuscation=true)]
 	internal class KeyCipher
 	{
 		internal static byte[] CipherResult = new byte[0];

@@ -1,9 +1,9 @@
 using Licensing;
-using ObfuscationSupport;
+using System.Reflection;
 
 namespace KeyProtection
 {
-    [Exclusion(Exclude = true, ApplyToMembers = true, StripAfterObfuscation = true)]
+    [Obfuscation(Exclude = true, ApplyToMembers = true, StripAfterObfuscation = true)]
     internal class KeyEncryptor
     {
         /// <summary>

@@ -2,9 +2,9 @@ namespace LicenseChecks
 {
 	using LicenseCore;
 	using Licensing;
-	using ObfuscationSupport;
+	using System.Reflection;
 
-	[Exclusion(Exclude=true, ApplyToMembers=true, StripAfterObfuscation=true)]
+	[Obfuscation(Exclude=true, ApplyToMembers=true, StripAfterObfuscation=true)]
 	internal class LicenseValidator
 	{
 		internal static string LicenseMessage = "";

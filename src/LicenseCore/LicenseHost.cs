@@ -10,15 +10,14 @@ namespace LicenseCore
 	using LicenseChecks;
 	using LicenseModel;
 	using Licensing;
-	using ObfuscationSupport;
 
-	[Exclusion(Exclude=true, ApplyToMembers=true, StripAfterObfuscation=true)]
+	[Obfuscation(Exclude=true, ApplyToMembers=true, StripAfterObfuscation=true)]
 	internal class LicenseHost
 	{
-		[Exclusion(Exclude=true, StripAfterObfuscation=true)]
+		[Obfuscation(Exclude=true, StripAfterObfuscation=true)]
 		internal delegate void LicenseChangedHandler();
 
-		[Exclusion(Exclude=true, StripAfterObfuscation=true)]
+		[Obfuscation(Exclude=true, StripAfterObfuscation=true)]
 		public delegate void ExpiredHandler();
 
 		private static LicenseState licenseState = new LicenseState();
@@ -34,12 +33,12 @@ namespace LicenseCore
 		internal static Timer ExpiryTimer;
 		internal static bool IsInitialized;
 
-		[Exclusion(Exclude=true, StripAfterObfuscation=true)]
+		[Obfuscation(Exclude=true, StripAfterObfuscation=true)]
 		internal static event LicenseChangedHandler CheckFailed;
 
 		internal static event LicenseChangedHandler Initialized;
 
-		[Exclusion(Exclude=true, StripAfterObfuscation=true)]
+		[Obfuscation(Exclude=true, StripAfterObfuscation=true)]
 		public static event ExpiredHandler Expired;
 
 		/// <summary>
