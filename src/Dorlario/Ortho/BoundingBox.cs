@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Dorlario.Ortho.Parser;
 
 namespace Dorlario.Ortho
 {
@@ -31,10 +32,10 @@ namespace Dorlario.Ortho
             // Every key from 1 to 4 is filled so that the corner getters never throw on a new
             // instance.
             points = new Dictionary<int, Point3D>();
-            points[2] = new Point3D();
-            points[4] = new Point3D();
-            points[3] = new Point3D();
-            points[1] = new Point3D();
+            points[(int)eTileParams.TOP_RIGHT] = new Point3D();
+            points[(int)eTileParams.TOP_LEFT] = new Point3D();
+            points[(int)eTileParams.BOTTOM_RIGHT] = new Point3D();
+            points[(int)eTileParams.BOTTOM_LEFT] = new Point3D();
         }
 
         #region Properties
@@ -47,26 +48,26 @@ namespace Dorlario.Ortho
 
         public Point3D TopRightCorner
         {
-            get { return points[2]; }
-            set { points[2] = value; }
+            get { return points[(int)eTileParams.TOP_RIGHT]; }
+            set { points[(int)eTileParams.TOP_RIGHT] = value; }
         }
 
         public Point3D TopLeftCorner
         {
-            get { return points[4]; }
-            set { points[4] = value; }
+            get { return points[(int)eTileParams.TOP_LEFT]; }
+            set { points[(int)eTileParams.TOP_LEFT] = value; }
         }
 
         public Point3D BottomRightCorner
         {
-            get { return points[3]; }
-            set { points[3] = value; }
+            get { return points[(int)eTileParams.BOTTOM_RIGHT]; }
+            set { points[(int)eTileParams.BOTTOM_RIGHT] = value; }
         }
 
         public Point3D BottomLeftCorner
         {
-            get { return points[1]; }
-            set { points[1] = value; }
+            get { return points[(int)eTileParams.BOTTOM_LEFT]; }
+            set { points[(int)eTileParams.BOTTOM_LEFT] = value; }
         }
 
         #endregion Properties

@@ -89,10 +89,10 @@ namespace Dorlario.Ortho
 
             // The plane goes through the three selected corners. The top-right corner is not
             // needed because the image is assumed to be flat.
-            RefPlane refPlane1 = modelDoc.CreatePlaneThru3Points3(true);
-            if (refPlane1 == null) return false;
+            RefPlane refPlane = modelDoc.CreatePlaneThru3Points3(true);
+            if (refPlane == null) return false;
             
-            orthoImage.Plane = refPlane1 as Feature;
+            orthoImage.Plane = refPlane as Feature;
             orthoImage.Plane.Name = orthoImage.Infos.FileName + "-pl";
 
             orthoImage.Plane.Select2(true, 0);
@@ -169,7 +169,7 @@ namespace Dorlario.Ortho
         {
             ModelDoc2 modelDoc = (ModelDoc2)iSwApp.ActiveDoc;
 
-            ModelDocExtension extension = (ModelDocExtension)modelDoc.Extension;
+            ModelDocExtension extension = modelDoc.Extension;
                         
             object[] arrFaces = (object[])orthoImage.RefPlane.GetFaces();
             

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Dorlario.Ortho.Parser;
 
 namespace Dorlario.Ortho
 {
@@ -29,24 +30,24 @@ namespace Dorlario.Ortho
         {
             List<Tile> cornerTiles = new List<Tile>();
             List<Point3D> cornerPoints = new List<Point3D>();
-            Dictionary<int, bool> isEdge = new Dictionary<int, bool>();
+            Dictionary<int, bool> isShared = new Dictionary<int, bool>();
 
             foreach (Tile tile in tiles)
             {
                 // The flags are reset for each tile. Keys 1 to 4 must match the keys of
-                // BoundingBox.Points, which is read with edge.Key below.
-                isEdge[4] = false;
-                isEdge[2] = false;
-                isEdge[1] = false;
-                isEdge[3] = false;
+                // BoundingBox.Points, which is read with entry.Key below.
+                isShared[(int)eTileParams.TOP_LEFT] = false;
+                isShared[(int)eTileParams.TOP_RIGHT] = false;
+                isShared[(int)eTileParams.BOTTOM_LEFT] = false;
+                isShared[(int)eTileParams.BOTTOM_RIGHT] = false;
 
-                foreach (Tile T in tiles)
+                foreach (Tile otherTile in tiles)
                 {
-                    if (T != tile)
+                    if (otherTile != tile)
                     {
-                        foreach (var Pt in tile.BoundingBox.Points)
+                        foreach (var point in tile.BoundingBox.Points)
                         {
-                            foreach (var PtT in T.BoundingBox.Points)
+                            foreach (var otherPoint in otherTile.BoundingBox.Points)
                             {
                                 double EPSILON = 0.1;
 
@@ -54,24 +55,24 @@ namespace Dorlario.Ortho
                                 // between all corners of all tiles.
                                 // It would be perfect comparing with edge coordinates.
 
-                                double diffX = Math.Abs(PtT.Value.X - Pt.Value.X);
-                                double diffY = Math.Abs(PtT.Value.Y - Pt.Value.Y);
-                                double diffZ = Math.Abs(PtT.Value.Z - Pt.Value.Z);
+                                double diffX = Math.Abs(otherPoint.Value.X - point.Value.X);
+                                double diffY = Math.Abs(otherPoint.Value.Y - point.Value.Y);
+                                double diffZ = Math.Abs(otherPoint.Value.Z - point.Value.Z);
 
                                 if (diffX < EPSILON && diffY < EPSILON && diffZ < EPSILON)
                                 {
-                                    isEdge[Pt.Key] = true;
+                                    isShared[point.Key] = true;
                                 }
                             }
                         }
                     }
                 }
 
-                foreach (var edge in isEdge)
+                foreach (var entry in isShared)
                 {
-                    if (edge.Value == false)
+                    if (entry.Value == false)
                     {
-                        Point3D globalCorner = tile.BoundingBox.Points[edge.Key];
+                        Point3D globalCorner = tile.BoundingBox.Points[entry.Key];
                         cornerPoints.Add(globalCorner);
                         cornerTiles.Add(tile);
                     }

@@ -83,7 +83,7 @@ namespace Dorlario.Ortho
         /// </summary>
         public Infos GetOrthoInfos(eOrthoType orthoType, Dictionary<eFileInfo, String> fileInfos)
         {
-            Dictionary<eOrthoType, IFileParser> fileParser = new Dictionary<eOrthoType, IFileParser>
+            Dictionary<eOrthoType, IFileParser> parsers = new Dictionary<eOrthoType, IFileParser>
             {
                 { eOrthoType.NONE, null },
                 { eOrthoType.PC_MERGED, new PointCabMergedTxtFile() },
@@ -92,13 +92,13 @@ namespace Dorlario.Ortho
                 { eOrthoType.SC_MERGED, new SCENEMergedTxtFile() },
             };
 
-            IFileParser parserFile = fileParser[orthoType];
+            IFileParser parser = parsers[orthoType];
 
-            if (parserFile != null)
+            if (parser != null)
             {
-                GlobalParser m_GlobalParser = new GlobalParser(parserFile);
+                GlobalParser globalParser = new GlobalParser(parser);
 
-                return m_GlobalParser.Parse(fileInfos);
+                return globalParser.Parse(fileInfos);
             }
             else
             {

@@ -34,13 +34,13 @@ namespace Dorlario.Ortho.Parser
 
 		private List<Tile> FormatTilesData(List<Dictionary<int, string>> results)
 		{
-			List<Tile> tmpTiles = new List<Tile>();
+			List<Tile> tiles = new List<Tile>();
 
 			for (int i = 0; i < results.Count; i++)
 			{
 				CultureInfo culture = CultureInfo.InvariantCulture;
 
-				Dictionary<int, Point3D> tmpPoints = new Dictionary<int, Point3D>();
+				Dictionary<int, Point3D> points = new Dictionary<int, Point3D>();
 				Dictionary<int, string>  currentBlockResults = results[i];
 
 				// Every block must hold exactly 13 matched values; one short block rejects the
@@ -55,39 +55,39 @@ namespace Dorlario.Ortho.Parser
 				{
                     // The zero member of eTileParams is skipped, so only nonzero members produce
                     // corner points.
-                    if ((int)tileAttr == 0)
+                    if ((int)tileAttr == (int)eTileParams.TILE_PATH)
                         continue;
 
-					int    hashCoordInt = (int)tileAttr;
+					int    cornerKey = (int)tileAttr;
 					double coordX = 0, coordY = 0, coordZ = 0;
 					// Keys are the enum value XOR a coordinate constant, so each corner/axis pair
 					// maps to its own key; a missing key throws rather than returning null.
-					bool   parseX = double.TryParse(currentBlockResults[hashCoordInt ^ COORD_X], NumberStyles.Any, culture, out coordX);
-					bool   parseY = double.TryParse(currentBlockResults[hashCoordInt ^ COORD_Y], NumberStyles.Any, culture, out coordY);
-					bool   parseZ = double.TryParse(currentBlockResults[hashCoordInt ^ COORD_Z], NumberStyles.Any, culture, out coordZ);
+					bool   parseX = double.TryParse(currentBlockResults[cornerKey ^ COORD_X], NumberStyles.Any, culture, out coordX);
+					bool   parseY = double.TryParse(currentBlockResults[cornerKey ^ COORD_Y], NumberStyles.Any, culture, out coordY);
+					bool   parseZ = double.TryParse(currentBlockResults[cornerKey ^ COORD_Z], NumberStyles.Any, culture, out coordZ);
 
 					// Any unparsable coordinate rejects the whole file, so callers get null and
 					// not a partial list.
 					if (parseX && parseY && parseZ) 
 					{
-						tmpPoints[hashCoordInt] = new Point3D(coordX, coordY, coordZ);
+						points[cornerKey] = new Point3D(coordX, coordY, coordZ);
 					}
 					else
 						return null;
 				}
 
-				Tile tmpTile = new Tile(tmpPoints);
+				Tile tile = new Tile(points);
 				// The same matched text sets both the name and the path; the setters reduce it
 				// differently.
-				tmpTile.ImgName = currentBlockResults[TILE_PATH];
+				tile.ImgName = currentBlockResults[TILE_PATH];
 
-                tmpTile.ImgPath = currentBlockResults[TILE_PATH];
-                tmpTile.BoundingBox.CenterX = 0;
-                tmpTile.BoundingBox.CenterY = 0;
-				tmpTiles.Add(tmpTile);
+                tile.ImgPath = currentBlockResults[TILE_PATH];
+                tile.BoundingBox.CenterX = 0;
+                tile.BoundingBox.CenterY = 0;
+				tiles.Add(tile);
 			}
 
-			return tmpTiles;
+			return tiles;
 		}
 
 		private Infos CreateOrthoInfo(Dictionary<eFileInfo,string> fileInfos)
@@ -126,7 +126,7 @@ namespace Dorlario.Ortho.Parser
 				int ret = Alert.Instance().Show(Alert.eAlertID.TOO_MANY_TILES, mapInfos.FilePath, swMessageBoxBtn_e.swMbOkCancel);
 				// The dialog result is compared against 7 for Cancel; any other value continues
 				// loading.
-				if(ret == 7)//Cancel button
+				if(ret == (int)swMessageBoxResult_e.swMbHitCancel)//Cancel button
 					return null;
 			}
 

@@ -36,10 +36,10 @@ namespace Dorlario.Ortho.Parser
 		/// </summary>
 		public Regex Get(int id)
 		{
-			Regex tmpRegex = null;
-			if (regexes.TryGetValue(id, out tmpRegex))
+			Regex regex = null;
+			if (regexes.TryGetValue(id, out regex))
 			{
-				return tmpRegex;
+				return regex;
 			}
 
 			return null;

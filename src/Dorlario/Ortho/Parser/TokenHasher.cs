@@ -31,16 +31,16 @@ namespace Dorlario.Ortho.Parser
             switch (label)
             {
                 case "TILE_PATH":
-                    code = 822;
+                    code = GlobalParser.TILE_PATH;
                     break;
                 case "COORD_X":
-                    code = 66;
+                    code = GlobalParser.COORD_X;
                     break;
                 case "COORD_Y":
-                    code = 132;
+                    code = GlobalParser.COORD_Y;
                     break;
                 case "COORD_Z":
-                    code = 360;
+                    code = GlobalParser.COORD_Z;
                     break;
             }
             code = code ^ lineIndex;

@@ -18,7 +18,7 @@ namespace Dorlario.Ortho.Parser
 			RegexBuilder rb = new RegexBuilder(pattern);
 			List<Dictionary<int, string>> results = new List<Dictionary<int, string>>();
 
-			Dictionary<int, string> tmpResult = new Dictionary<int, string>();
+			Dictionary<int, string> currentBlock = new Dictionary<int, string>();
 
 			int currentPatternIndex = 0;
 
@@ -38,11 +38,11 @@ namespace Dorlario.Ortho.Parser
 
 						// Each named group is stored under a key derived from the pattern id and
 						// the group name, which is what the block consumer looks up.
-						int    hashCoordInt = TokenHasher.GetHashCodeByString(pattern.ElementAt(currentPatternIndex).Key, name);
+						int    key = TokenHasher.GetHashCodeByString(pattern.ElementAt(currentPatternIndex).Key, name);
 						string currentInfo = groups[name].Value;
 
 						// A repeated key within one block throws.
-						tmpResult.Add(hashCoordInt, currentInfo);
+						currentBlock.Add(key, currentInfo);
 					}
 
 					currentPatternIndex++;
@@ -52,8 +52,8 @@ namespace Dorlario.Ortho.Parser
 					if (currentPatternIndex == pattern.Count)
 					{
 						currentPatternIndex = 0;
-						results.Add(tmpResult);
-						tmpResult = new Dictionary<int, string>();
+						results.Add(currentBlock);
+						currentBlock = new Dictionary<int, string>();
 					}
 				}
 			}

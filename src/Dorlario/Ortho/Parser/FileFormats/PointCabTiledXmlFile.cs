@@ -25,11 +25,11 @@ namespace Dorlario.Ortho.Parser.FileFormats
             // The keys are arbitrary ids; each property is stored under the id of its name.
             pattern = new Dictionary<int, String>()
             {
-                { 0,"FilePath;;;3"},
-                { 4,"CornerLeftUpper;;;3"},
-                { 1,"CornerLeftBottom;;;3"},
-                { 2,"CornerRightUpper;;;3"},
-                { 3,"CornerRightBottom;;;3"},
+                { (int)eTileParams.TILE_PATH,"FilePath;;;3"},
+                { (int)eTileParams.TOP_LEFT,"CornerLeftUpper;;;3"},
+                { (int)eTileParams.BOTTOM_LEFT,"CornerLeftBottom;;;3"},
+                { (int)eTileParams.TOP_RIGHT,"CornerRightUpper;;;3"},
+                { (int)eTileParams.BOTTOM_RIGHT,"CornerRightBottom;;;3"},
             };
         }
 
@@ -45,9 +45,9 @@ namespace Dorlario.Ortho.Parser.FileFormats
             // Convert patterns to XmlNodeProperties
             Dictionary<int, XmlNodeProperties> nodeProperties = new Dictionary<int, XmlNodeProperties>();
 
-            foreach (var tile in pattern)
+            foreach (var entry in pattern)
             {
-                nodeProperties.Add(tile.Key, helper.PatternToXmlNodeProp(tile.Value));
+                nodeProperties.Add(entry.Key, helper.PatternToXmlNodeProp(entry.Value));
             }
 
             // Parse XML file
@@ -58,7 +58,7 @@ namespace Dorlario.Ortho.Parser.FileFormats
             doc.Load(filePath);
 
             
-            List<Dictionary<int, String>> tileOfTiles = new List<Dictionary<int, string>>();
+            List<Dictionary<int, String>> tiles = new List<Dictionary<int, string>>();
             Dictionary<int, String> tileProperties = new Dictionary<int, String>();
             List<XmlNodeList> xmlNodes = new List<XmlNodeList>();
 
@@ -74,26 +74,26 @@ namespace Dorlario.Ortho.Parser.FileFormats
                 {
                     if (tile.Name == "Tile")
                     {
-                        int propIndex = 0;
+                        int propCount = 0;
                         XmlNodeList propNodes = tile.ChildNodes;
 
                         foreach (XmlNode propNode in propNodes)
                         {
-                            foreach (var xmlNode in nodeProperties)
+                            foreach (var nodeProp in nodeProperties)
                             {
-                                if (propNode.Name == xmlNode.Value.Name)
+                                if (propNode.Name == nodeProp.Value.Name)
                                 {
                                     // The id is the one of the name that matched, so children may
                                     // come in any order.
-                                    int idKey = xmlNode.Key;
+                                    int idKey = nodeProp.Key;
 
                                     // Path
-                                    if (xmlNode.Key == 0)
+                                    if (nodeProp.Key == (int)eTileParams.TILE_PATH)
                                     {
                                         // The key is id XOR 822, the same value
                                         // TokenHasher.GetHashCodeByString gives for "TILE_PATH".
                                         // This lets readers look the path up by label.
-                                        tileProperties.Add(idKey ^ 822,
+                                        tileProperties.Add(idKey ^ GlobalParser.TILE_PATH,
                                                            propNode.InnerText);
                                     }
                                     // Points Features
@@ -106,22 +106,22 @@ namespace Dorlario.Ortho.Parser.FileFormats
                                         String[] words = propNode.InnerText.Split(delimiterChars, 4);
                                         // A repeated property in one tile produces a duplicate
                                         // key, and Add then throws ArgumentException.
-                                        tileProperties.Add(TokenHasher.GetHashCodeByID(idKey, 66), words[0]);
-                                        tileProperties.Add(TokenHasher.GetHashCodeByID(idKey, 132), words[1]);
-                                        tileProperties.Add(TokenHasher.GetHashCodeByID(idKey, 360), words[2]);
+                                        tileProperties.Add(TokenHasher.GetHashCodeByID(idKey, GlobalParser.COORD_X), words[0]);
+                                        tileProperties.Add(TokenHasher.GetHashCodeByID(idKey, GlobalParser.COORD_Y), words[1]);
+                                        tileProperties.Add(TokenHasher.GetHashCodeByID(idKey, GlobalParser.COORD_Z), words[2]);
                                     }
 
-                                    ++propIndex;
+                                    ++propCount;
                                 }
                             }
                         }
                         // A tile with any property missing makes the whole parse return null,
                         // discarding the tiles already read.
-                        if (propIndex == pattern.Count)
+                        if (propCount == pattern.Count)
                         {
                             /// Adding tile in the list and
                             /// reinitializing tileProperties to contains next tile properties
-                            tileOfTiles.Add(tileProperties);
+                            tiles.Add(tileProperties);
                             tileProperties = new Dictionary<int, string>();
                         }
                         else
@@ -131,7 +131,7 @@ namespace Dorlario.Ortho.Parser.FileFormats
                     }
                 }
             }
-            return tileOfTiles;
+            return tiles;
         }
     }
 }
