@@ -70,40 +70,40 @@ namespace Dorlario
             string isComponentsChecked = registryEntry.GetValue("IsComponentsChecked", defaultValues["IsComponentsChecked"]) as string;
             string isSketchGeometryChecked = registryEntry.GetValue("IsSketchGeometryChecked", defaultValues["IsSketchGeometryChecked"]) as string;
 
-            bool ok2 = true;
+            bool allValid = true;
             // A language code must be two lowercase letters, a hyphen, then two uppercase letters,
             // for example en-GB.
             if (!Regex.IsMatch(language, @"^[a-z]{2}[-][A-Z]{2}$"))
             {
                 language = defaultValues["Language"];
-                ok2 = false;
+                allValid = false;
             }
             // The licence path has to point to a file that exists. If the default file is also
             // missing, the default is still stored.
             if (!File.Exists(licensePath))
             {
                 licensePath = defaultValues["LicensePath"];
-                ok2 = false;
+                allValid = false;
             }
             // Only non-negative numbers are accepted, so 3 and 2.5 pass but -1 does not.
             if (!Regex.IsMatch(tileSelectionRadius, @"^\d+([.,]\d+)?$"))
             {
                 tileSelectionRadius = defaultValues["TileSelectionRadius"];
-                ok2 = false;
+                allValid = false;
             }
             // Equals compares case, so "true" in lowercase is treated as invalid and reset.
             if (!isComponentsChecked.Equals("True") && !isComponentsChecked.Equals("False"))
             {
                 isComponentsChecked = defaultValues["IsComponentsChecked"];
-                ok2 = false;
+                allValid = false;
             }
             if (!isSketchGeometryChecked.Equals("True") && !isSketchGeometryChecked.Equals("False"))
             {
                 isSketchGeometryChecked = defaultValues["IsSketchGeometryChecked"];
-                ok2 = false;
+                allValid = false;
             }
 
-            if (!ok2)
+            if (!allValid)
             {
                 Alert.Instance().Show(Alert.eAlertID.CORRUPTED_REGISTRY, "", swMessageBoxBtn_e.swMbOk);
             }

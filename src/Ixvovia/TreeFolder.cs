@@ -154,13 +154,13 @@ namespace Ixvovia
             // inclusive.
             for (int i = 1; i <= selCount; i++)
             {
-                object obj = swSelMgr.GetSelectedObject6(i, -1);
+                object selectedObject = swSelMgr.GetSelectedObject6(i, -1);
 
                 // Only selected objects of type T are kept. When none are selected, or none match,
                 // the list is empty rather than null.
-                if (obj != null && obj is T)
+                if (selectedObject != null && selectedObject is T)
                 {
-                    objectList.Add((T)obj);
+                    objectList.Add((T)selectedObject);
                 }
             }
 
@@ -194,9 +194,9 @@ namespace Ixvovia
             {
                 // Selections that are not features, such as faces or components, give null here
                 // and are skipped.
-                Feature swObj = swSelMgr.GetSelectedObject6(i, -1) as Feature;
+                Feature swFeat = swSelMgr.GetSelectedObject6(i, -1) as Feature;
 
-                if (swObj != null && swObj.Name == name)
+                if (swFeat != null && swFeat.Name == name)
                 {
                     return true;
                 }

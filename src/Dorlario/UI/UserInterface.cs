@@ -88,17 +88,17 @@ namespace Dorlario.UI
             // then throws.
             int spIndex = revNumber.IndexOf("_");
             string revision = revNumber.Substring(0, spIndex);
-            string serviceP = revNumber.Substring(spIndex + 1, revNumber.Length - spIndex - 1);
+            string servicePack = revNumber.Substring(spIndex + 1, revNumber.Length - spIndex - 1);
 
             int revVersion;
             // Only the first run of digits in each part is used, so a value like "sp5" gives 5.
-            bool r = int.TryParse(Regex.Match(revision, @"\d+").Value, out revVersion);
+            bool parsed = int.TryParse(Regex.Match(revision, @"\d+").Value, out revVersion);
 
             int serviceVersion;
-            r |= int.TryParse(Regex.Match(serviceP, @"\d+").Value, out serviceVersion);
+            parsed |= int.TryParse(Regex.Match(servicePack, @"\d+").Value, out serviceVersion);
 
             bool sldwksOk = false;
-            if (r) {
+            if (parsed) {
                 // A release newer than the minimum passes regardless of service pack; the minimum
                 // release itself needs at least the minimum service pack.
                 if (revVersion > MIN_SLDWKS_VER
@@ -115,22 +115,22 @@ namespace Dorlario.UI
 
         private void AddCommandMgr(string projectName)
         {
-            Dictionary<int, Ixvovia.Control.ControlProperties> dico = new Dictionary<int, Ixvovia.Control.ControlProperties>();
+            Dictionary<int, Ixvovia.Control.ControlProperties> controls = new Dictionary<int, Ixvovia.Control.ControlProperties>();
             // The key of each entry matches the ID passed as the first argument; the string in
             // "ControlDispatcher( n )" is the number ControlDispatcher switches on, which is not
             // the same as the key.
-            dico.Add(2, new Ixvovia.Control.ControlProperties(2, Ixvovia.Language.Globalize.Resources.GetString("0000"), Ixvovia.Language.Globalize.Resources.GetString("0001"), Ixvovia.Language.Globalize.Resources.GetString("0002"), -1, 0, "ControlDispatcher( 0 )", "EnableControl", 2));
-            dico.Add(3, new Ixvovia.Control.ControlProperties(3, Ixvovia.Language.Globalize.Resources.GetString("0003"), Ixvovia.Language.Globalize.Resources.GetString("0004"), Ixvovia.Language.Globalize.Resources.GetString("0005"), -1, 1, "ControlDispatcher( 1 )", "EnableControl", 2));
-            dico.Add(4, new Ixvovia.Control.ControlProperties(4, Ixvovia.Language.Globalize.Resources.GetString("0006"), Ixvovia.Language.Globalize.Resources.GetString("0007"), Ixvovia.Language.Globalize.Resources.GetString("0008"), -1, 2, "ControlDispatcher( 2 )", "EnableControl", 2));
-            dico.Add(5, new Ixvovia.Control.ControlProperties(5, Ixvovia.Language.Globalize.Resources.GetString("0009"), Ixvovia.Language.Globalize.Resources.GetString("0010"), Ixvovia.Language.Globalize.Resources.GetString("0011"), -1, 4, "ControlDispatcher( 3 )", "EnableControl", 2));
-            dico.Add(7, new Ixvovia.Control.ControlProperties(7, Ixvovia.Language.Globalize.Resources.GetString("0025"), Ixvovia.Language.Globalize.Resources.GetString("0025"), Ixvovia.Language.Globalize.Resources.GetString("0025"), -1, 3, "ControlDispatcher( 4 )", "", 1));
-            dico.Add(6, new Ixvovia.Control.ControlProperties(6, Ixvovia.Language.Globalize.Resources.GetString("0015"), Ixvovia.Language.Globalize.Resources.GetString("0016"), Ixvovia.Language.Globalize.Resources.GetString("0017"), -1, 6, "ControlDispatcher( 6 )", "EnableControl", 2));
-            dico.Add(8, new Ixvovia.Control.ControlProperties(8, Ixvovia.Language.Globalize.Resources.GetString("0043"), Ixvovia.Language.Globalize.Resources.GetString("0043"), Ixvovia.Language.Globalize.Resources.GetString("0043"), -1, 7, "ControlDispatcher( 7 )", "", 2));
-            dico.Add(9, new Ixvovia.Control.ControlProperties(9, Ixvovia.Language.Globalize.Resources.GetString("0012"), Ixvovia.Language.Globalize.Resources.GetString("0013"), Ixvovia.Language.Globalize.Resources.GetString("0014"), -1, 5, "ControlDispatcher( 8 )", "EnableControl", 2));
+            controls.Add(2, new Ixvovia.Control.ControlProperties(2, Ixvovia.Language.Globalize.Resources.GetString("0000"), Ixvovia.Language.Globalize.Resources.GetString("0001"), Ixvovia.Language.Globalize.Resources.GetString("0002"), -1, 0, "ControlDispatcher( 0 )", "EnableControl", 2));
+            controls.Add(3, new Ixvovia.Control.ControlProperties(3, Ixvovia.Language.Globalize.Resources.GetString("0003"), Ixvovia.Language.Globalize.Resources.GetString("0004"), Ixvovia.Language.Globalize.Resources.GetString("0005"), -1, 1, "ControlDispatcher( 1 )", "EnableControl", 2));
+            controls.Add(4, new Ixvovia.Control.ControlProperties(4, Ixvovia.Language.Globalize.Resources.GetString("0006"), Ixvovia.Language.Globalize.Resources.GetString("0007"), Ixvovia.Language.Globalize.Resources.GetString("0008"), -1, 2, "ControlDispatcher( 2 )", "EnableControl", 2));
+            controls.Add(5, new Ixvovia.Control.ControlProperties(5, Ixvovia.Language.Globalize.Resources.GetString("0009"), Ixvovia.Language.Globalize.Resources.GetString("0010"), Ixvovia.Language.Globalize.Resources.GetString("0011"), -1, 4, "ControlDispatcher( 3 )", "EnableControl", 2));
+            controls.Add(7, new Ixvovia.Control.ControlProperties(7, Ixvovia.Language.Globalize.Resources.GetString("0025"), Ixvovia.Language.Globalize.Resources.GetString("0025"), Ixvovia.Language.Globalize.Resources.GetString("0025"), -1, 3, "ControlDispatcher( 4 )", "", 1));
+            controls.Add(6, new Ixvovia.Control.ControlProperties(6, Ixvovia.Language.Globalize.Resources.GetString("0015"), Ixvovia.Language.Globalize.Resources.GetString("0016"), Ixvovia.Language.Globalize.Resources.GetString("0017"), -1, 6, "ControlDispatcher( 6 )", "EnableControl", 2));
+            controls.Add(8, new Ixvovia.Control.ControlProperties(8, Ixvovia.Language.Globalize.Resources.GetString("0043"), Ixvovia.Language.Globalize.Resources.GetString("0043"), Ixvovia.Language.Globalize.Resources.GetString("0043"), -1, 7, "ControlDispatcher( 7 )", "", 2));
+            controls.Add(9, new Ixvovia.Control.ControlProperties(9, Ixvovia.Language.Globalize.Resources.GetString("0012"), Ixvovia.Language.Globalize.Resources.GetString("0013"), Ixvovia.Language.Globalize.Resources.GetString("0014"), -1, 5, "ControlDispatcher( 8 )", "EnableControl", 2));
 
-            List<Ixvovia.Control.ControlProperties> proList = dico.Select(d => d.Value).ToList();
+            List<Ixvovia.Control.ControlProperties> proList = controls.Select(d => d.Value).ToList();
 
-            bool isCmdGroupCreated = false;
+            bool ignorePrevious = false;
             int[] cmdIDsDefined = proList.Select(x => x.ID).ToArray();
             object storedIDs;
             object storedMenuIDs;
@@ -142,13 +142,13 @@ namespace Dorlario.UI
             if (getDataResult) {
                 // CompareIDs sorts both lists, so only the set of IDs matters, not their order.
                 if (!CompareIDs(((int[])storedIDs ?? new int[0]).Concat((int[])storedMenuIDs ?? new int[0]).ToArray(), cmdIDsDefined)) {
-                    isCmdGroupCreated = true;
+                    ignorePrevious = true;
                 }
             }
 
             int cmdGrpId = 0;
-            SolidWorks.Interop.sldworks.ICommandGroup mainCmdGroup = iCmdMgr.CreateCommandGroup2(0, APP_NAME, APP_NAME, "", -1, isCmdGroupCreated, ref cmdGrpId);
-            SolidWorks.Interop.sldworks.ICommandGroup propCmdGroup = iCmdMgr.CreateCommandGroup2(1, APP_NAME, APP_NAME, "", -1, isCmdGroupCreated, ref cmdGrpId);
+            SolidWorks.Interop.sldworks.ICommandGroup mainCmdGroup = iCmdMgr.CreateCommandGroup2(0, APP_NAME, APP_NAME, "", -1, ignorePrevious, ref cmdGrpId);
+            SolidWorks.Interop.sldworks.ICommandGroup propCmdGroup = iCmdMgr.CreateCommandGroup2(1, APP_NAME, APP_NAME, "", -1, ignorePrevious, ref cmdGrpId);
 
             iBmp = new SolidWorksTools.File.BitmapHandler();
 
@@ -206,7 +206,7 @@ namespace Dorlario.UI
                 int cmdTabId = (int)swDocumentTypes_e.swDocPART;
                 SolidWorks.Interop.sldworks.CommandTab cmdTab = iCmdMgr.GetCommandTab(cmdTabId, APP_NAME);
 
-                if (cmdTab != null & !getDataResult | isCmdGroupCreated) {
+                if (cmdTab != null & !getDataResult | ignorePrevious) {
                     iCmdMgr.RemoveCommandTab(cmdTab);
                     cmdTab = null;
                 }
@@ -228,7 +228,7 @@ namespace Dorlario.UI
                     // The separator is placed at the command whose control key is 4, so the tab
                     // box is split after the first group of commands; the lookup relies on CmdID
                     // being filled in by the loop above.
-                    cmdTab.AddSeparator(cmdBox, dico[4].CmdID);
+                    cmdTab.AddSeparator(cmdBox, controls[4].CmdID);
                 }
             }
         }
@@ -239,8 +239,7 @@ namespace Dorlario.UI
             // not a whole number, and unknown numbers fall through to the default case and do
             // nothing.
             int intData = int.Parse(data);
-            int intDataResult = intData;
-            switch (intDataResult) {
+            switch (intData) {
                 case 0:
                     AddOrtho();
                     break;
@@ -342,7 +341,7 @@ namespace Dorlario.UI
             Camera swCamera = null;
 
             swModel = (ModelDoc2)iSwApp.ActiveDoc;
-            swModelDocExt = (ModelDocExtension)swModel.Extension;
+            swModelDocExt = swModel.Extension;
 
             swCamera = (Camera)swModelDocExt.InsertCamera();
             swCamera.Type = (int)swCameraType_e.swCameraType_DirectionLock;
@@ -380,9 +379,9 @@ namespace Dorlario.UI
             Ixvovia.Control.FileDialog fd = new Ixvovia.Control.FileDialog(Ixvovia.Language.Globalize.Resources.GetString("0018"));
             fd.AddExtension(Ixvovia.Language.Globalize.Resources.GetString("0019"), "*.txt");
             fd.AddExtension(Ixvovia.Language.Globalize.Resources.GetString("0020"), "*.lse");
-            bool r = fd.Show();
+            bool fileChosen = fd.Show();
 
-            if (!r) {
+            if (!fileChosen) {
                 return;
             }
 
@@ -530,7 +529,7 @@ namespace Dorlario.UI
             }
             swModel.ClearSelection2(true);
          
-            int cmp = 0;
+            int selectedCount = 0;
             foreach (Feature selectedFeature in features) {
                 // Selected items that are not folders are skipped and add nothing to the delete
                 // set.
@@ -540,12 +539,12 @@ namespace Dorlario.UI
                 int iFolderDepth = 0;
 
                 while (ftr != null) {
-                    string cs_FeatureName = ftr.Name;
-                    string cs_TypeName = ftr.GetTypeName2();
+                    string featureName = ftr.Name;
+                    string typeName = ftr.GetTypeName2();
 
-                    if (cs_TypeName == "FtrFolder")
+                    if (typeName == "FtrFolder")
                     {
-                        if (cs_FeatureName.Contains("EndTag"))
+                        if (featureName.Contains("EndTag"))
                         {
                             iFolderDepth = iFolderDepth - 1;
 
@@ -555,7 +554,7 @@ namespace Dorlario.UI
                         else
                         {
                             ftr.Select2(true, -1);
-                            cmp++;
+                            selectedCount++;
 
                             iFolderDepth = iFolderDepth + 1;
                         }
@@ -563,7 +562,7 @@ namespace Dorlario.UI
                     else
                     {
                         ftr.Select2(true, -1);
-                        cmp++;
+                        selectedCount++;
                     }
 
                     // If no end marker brings the depth back to zero, the walk goes on to the last
@@ -573,7 +572,7 @@ namespace Dorlario.UI
             }
             // EditDelete runs once for everything collected, so a nothing-selected result shows
             // the same alert as an empty selection.
-            if (cmp != 0) {
+            if (selectedCount != 0) {
                 swModel.EditDelete();
             }
             else {
@@ -591,7 +590,7 @@ namespace Dorlario.UI
             ModelDoc2 swModel = (ModelDoc2)iSwApp.ActiveDoc;
             ModelDocExtension swModelDocExt = null;
 
-            swModelDocExt = (ModelDocExtension)swModel.Extension;
+            swModelDocExt = swModel.Extension;
 
             List<Decal> selDecals = Drawing.GetSelectedDecals(iSwApp);
             if (selDecals.Count == 0) {
@@ -620,9 +619,9 @@ namespace Dorlario.UI
 
         public void ShowAboutPopup()
         {
-            AboutDialog a = new AboutDialog();
-            a.Init(Ixvovia.License.License.DemoDaysRemaining);
-            a.ShowDialog();
+            AboutDialog dialog = new AboutDialog();
+            dialog.Init(Ixvovia.License.License.DemoDaysRemaining);
+            dialog.ShowDialog();
         }
 
         /// <summary>
@@ -633,7 +632,7 @@ namespace Dorlario.UI
         {
             ModelDoc2 swModel = (ModelDoc2)iSwApp.ActiveDoc;
             ModelDocExtension swModelDocExt = null;
-            swModelDocExt = (ModelDocExtension)swModel.Extension;
+            swModelDocExt = swModel.Extension;
 
             SelectionMgr swSelMgr = (SelectionMgr)swModel.SelectionManager;
 
@@ -692,11 +691,11 @@ namespace Dorlario.UI
             if (closestTile != null) {
                 // A transparency of exactly 1 counts as hidden; then every tile in range is shown
                 // with 0, otherwise hidden with 1.
-                Boolean cTileVisible = ((RenderMaterial)closestTile).Transparency == 1 ? true : false;
+                Boolean closestTileHidden = ((RenderMaterial)closestTile).Transparency == 1 ? true : false;
                 // A tile close to several pick points appears more than once in the list and is
                 // set to the same value each time.
                 foreach (Decal decal in selectedTiles) {
-                    ((RenderMaterial)decal).Transparency = cTileVisible ? 0 : 1;
+                    ((RenderMaterial)decal).Transparency = closestTileHidden ? 0 : 1;
                 }
             }
 
@@ -707,7 +706,7 @@ namespace Dorlario.UI
         {
             ModelDoc2 swModel = (ModelDoc2)iSwApp.ActiveDoc;
             ModelDocExtension swModelDocExt = null;
-            swModelDocExt = (ModelDocExtension)swModel.Extension;
+            swModelDocExt = swModel.Extension;
 
             List<Decal> selDecals = Drawing.GetSelectedDecals(iSwApp);
             if (selDecals.Count == 0) {
