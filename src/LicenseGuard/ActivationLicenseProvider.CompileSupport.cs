@@ -25,7 +25,7 @@ namespace LicenseGuard
         internal delegate void ActivateCompletedEventHandler(object sender, ActivateCompletedEventArgs e);
 
         // Xorshift state: x from the seed, y, z and w from the fixed starting values (the same ones
-        // 001's copy uses).
+        // the AlGIp50UdHDsi8ii3t copy uses).
         private const uint DefaultSeedY = 842502087u;
         private const uint KpisLU20xX = 3579807591u;
         private const uint DefaultSeedW = 273326509u;
@@ -76,7 +76,7 @@ namespace LicenseGuard
         internal static extern IntPtr GetCurrentProcess();
 
         /// <summary>
-        /// The machine id is the one 002's copy computes; this copy knows one id form, so the flags
+        /// The machine id is the one the HardwareFingerprint copy computes; this copy knows one id form, so the flags
         /// (which groups IsLicenseMatch compares) and the older versions give the same id.
         /// </summary>
         internal static string ComputeHardwareIdV3(bool a, bool b, bool c, bool d, bool e, bool f, bool g)

@@ -1,6 +1,7 @@
-// Stand-ins for the hidden string tables used by the 001 licensing copies. They decode nothing:
-// each id yields a stable placeholder made from the id itself ("s" + id). Checks that need the
-// real string fail closed.
+// Stand-ins for the hidden string tables used by the licensing copies in TrialLicensing,
+// Licensing, HardwareFingerprint and AlGIp50UdHDsi8ii3t. They decode nothing: each id yields a
+// stable placeholder made from the id itself ("s" + id). Checks that need the real string fail
+// closed.
 namespace StringTable
 {
     using System.Security.Cryptography;

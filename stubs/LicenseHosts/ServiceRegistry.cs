@@ -1,4 +1,4 @@
-// Stand-in for the licence runtime host that the HardwareFingerprint copy of the provider (002) reports to.
+// Stand-in for the licence runtime host that the HardwareFingerprint copy of the provider reports to.
 // It keeps plain state in memory, for this process only: one instance, each report stores its value,
 // each getter returns what was stored. Nothing is sent anywhere.
 namespace ServiceState

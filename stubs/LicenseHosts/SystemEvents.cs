@@ -1,4 +1,4 @@
-// Stand-in for the licence runtime host that the LicenseGuard copy of the provider (004) reports to.
+// Stand-in for the licence runtime host that the LicenseGuard copy of the provider reports to.
 // It keeps what it is told in memory, for this process only: setters store, getters return what was
 // stored.
 namespace HostIntegration
